@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ToadAttack : MonoBehaviour
+{
+
+    private Animator attackAnim;
+}
