@@ -111,6 +111,13 @@ public class LevelManager : MonoBehaviour {
         }
         //save it always
         PlayerPrefs.Save();
+
+        //once the level is complete return to the menu, only once
+        if (levelComplete && doOnce)
+        {
+            doOnce = false;
+            StartCoroutine(WinReturnToMenu());
+        }
     }
 
 	IEnumerator WinReturnToMenu()

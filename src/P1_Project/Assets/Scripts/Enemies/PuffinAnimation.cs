@@ -8,6 +8,7 @@ public class PuffinAnimation : MonoBehaviour {
 		Gathering,
 		Gathered,
 		Dispersing,
+		Move = Random, //arrived home after dispersing
 	}
 	public State2 myState;
 	private Animator puffinAnim;
