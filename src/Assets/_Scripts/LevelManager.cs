@@ -112,8 +112,8 @@ public class LevelManager : MonoBehaviour {
         //save it always
         PlayerPrefs.Save();
 
-        //once the level is complete return to the menu, only once
-        if (levelComplete && doOnce)
+        //once the level is complete return to the menu, only once (the tutorial returns through its white-out, RabbitManager)
+        if (levelComplete && doOnce && !Application.loadedLevelName.Equals("Tutorial"))
         {
             doOnce = false;
             StartCoroutine(WinReturnToMenu());
