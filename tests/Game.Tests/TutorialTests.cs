@@ -211,4 +211,132 @@ public class TutorialTests
         Host.Seconds(0.2f);
         Assert.Equal("StartMenu", Application.loadedLevelName);
     }
+
+    // A letter as its prefab holds it: points tagged LetterPoint and hidden lines tagged LetterLine, numbered by ID.
+    static GameObject Letter<T>(string name, Vector2[] points, int lines) where T : Component, new()
+    {
+        return Host.Prefab(name, go =>
+        {
+            go.With<T>();
+            for (int i = 0; i < points.Length + lines; i++)
+            {
+                GameObject part = Host.Child(go, "Part");
+                part.tag = i < points.Length ? "LetterPoint" : "LetterLine";
+                int id = i < points.Length ? i + 1 : i - points.Length + 1;
+                part.With<ID>(d => d.IDnumber = id);
+                if (i < points.Length) part.transform.position = points[i] * 200;
+                else part.With<SpriteRenderer>(r => r.enabled = false);
+            }
+        });
+    }
+
+    // The pointer held over the letter's points, one per frame.
+    static void Drag(Vector2[] points, params int[] path)
+    {
+        foreach (int i in path)
+        {
+            Host.PointerAt(points[i] * 200, true);
+            Host.Frames(1);
+        }
+    }
+
+    // Which lines are lit, in ID order.
+    static string Lit()
+    {
+        GameObject[] lines = GameObject.FindGameObjectsWithTag("LetterLine");
+        char[] lit = new char[lines.Length];
+        foreach (GameObject l in lines) lit[l.GetComponent<ID>().IDnumber - 1] = l.GetComponent<SpriteRenderer>().enabled ? '1' : '0';
+        return new string(lit);
+    }
+
+    static void Release()
+    {
+        Host.Pointer(Input.mousePosition, false);
+        Host.Frames(1);
+    }
+
+    static readonly Vector2[] A = { new Vector2(-2, -2), new Vector2(-1, 0), new Vector2(0, 2), new Vector2(1, 0), new Vector2(2, -2) };
+    static readonly Vector2[] K = { new Vector2(-2, 2), new Vector2(-2, 0), new Vector2(-2, -2), new Vector2(0, 2), new Vector2(0, -2) };
+
+    // LetterGenerator draws the letter from Random; the seed that makes it draw this one.
+    static void Pick(int letter)
+    {
+        int seed = 0;
+        for (Random.seed = seed; Random.Range(0, 26) != letter; Random.seed = ++seed) { }
+        Random.seed = seed;
+    }
+
+    [Fact]
+    public void TracingALetterLightsItsTrueSegmentsAndAFalsePairOrReleaseResetsThem()
+    {
+        Host.Resource("LetterA", Letter<LetterTracer>("LetterA", A, 5));
+        Host.Resource("LetterK", Letter<LetterTracer>("LetterK", K, 4));
+        Pick(0);
+        Scenes.Level("Letters", () => { Scenes.Camera(1000); Scenes.Make("Generator").With<LetterGenerator>(); });
+        Host.Frames(1);
+        Drag(A, 0, 1, 2, 3, 4, 3);
+        Assert.Equal("11110", Lit());
+        Drag(A, 1, 1);
+        Assert.Equal("11111", Lit());
+        Assert.Contains("Letter Drawn Successfully!", Host.Logs);
+        Drag(A, 0, 4);
+        Assert.Equal("00000", Lit());
+        Assert.Contains("Connected 2 wrong points", Host.Logs);
+        Drag(A, 3);
+        Assert.Equal("00010", Lit());
+        Release();
+        Assert.Equal("00000", Lit());
+
+        // K: the pair (1,3) lights line 4, (1,4) line 3; (3,4) is false
+        Host.Logs.Clear();
+        Pick(10);
+        Scenes.Level("Letters", () => { Scenes.Camera(1000); Scenes.Make("Generator").With<LetterGenerator>(); });
+        Host.Frames(1);
+        Drag(K, 0, 1, 2, 1, 3);
+        Assert.Equal("1101", Lit());
+        Assert.DoesNotContain("Letter Drawn Successfully!", Host.Logs);
+        Drag(K, 1, 4, 4);
+        Assert.Contains("Letter Drawn Successfully!", Host.Logs);
+        Drag(K, 3);
+        Assert.Equal("0000", Lit());
+
+        // testLetterTrace: its five-point letter, neighbours and the pair (1,3)
+        Release();
+        Host.Logs.Clear();
+        Scenes.Level("Test", () => { Scenes.Camera(1000); Object.Instantiate(Letter<testLetterTrace>("Letter", A, 5)); });
+        Drag(A, 0, 1, 2, 3, 4);
+        Assert.Equal("11110", Lit());
+        Drag(A, 3, 1, 1);
+        Assert.Equal("11111", Lit());
+        Assert.Contains("Letter Drawn Successfully!", Host.Logs);
+        Release();
+        Assert.Equal("00000", Lit());
+    }
+
+    [Fact]
+    public void TheTestMoverStopsOnItsCollisionAndTheTestTriggerLogs()
+    {
+        GameObject mover = null;
+        Host.Build(() =>
+        {
+            GameObject target = Scenes.Make("Beetle").At(10, 0);
+            target.With<CircleCollider2D>(c => c.radius = 1);
+            mover = Scenes.Make("Bat").At(0, 0);
+            mover.With<Rigidbody2D>();
+            mover.With<BoxCollider2D>();
+            mover.With<testCollider>(t => t.target = target);
+            Scenes.Make("Trigger").At(4, 0).With<CircleCollider2D>(c => c.isTrigger = true).gameObject.With<testTrigger>();
+        });
+        Host.Frames(30);
+        Assert.True(mover.transform.position.x > 2);
+        Assert.Empty(Host.Logs);
+        Host.Frames(20);
+        Assert.Equal(new[] { "OnTriggerEnter called" }, Host.Logs);
+        Host.Frames(200);
+        Assert.Contains("Bat Pos (8.5", string.Join("|", Host.Logs));
+        Vector3 stopped = mover.transform.position;
+        Host.Frames(50);
+        Assert.Equal(stopped, mover.transform.position);
+        Assert.InRange(stopped.x, 8.5f, 8.6f);
+    }
 }
