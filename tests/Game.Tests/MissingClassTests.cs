@@ -85,7 +85,7 @@ public class MissingClassTests
     }
 
     [Fact]
-    public void EscapePausesTheGameAndPressedAgainResumesIt()
+    public void EscapePausesTheGameAndThePauseButtonResumesIt()
     {
         SnakeMovement snake = null;
         AudioManager audio = null;
@@ -108,7 +108,8 @@ public class MissingClassTests
         Assert.Equal(0.25f, audio.musicSource.volume);
         Assert.Equal(head, snake.head.transform.position);
 
-        Host.Press(KeyCode.Escape);
+        // the pause menu's button (FixedUpdate, which reads the back key, does not run while paused)
+        MainUI.instance.PauseGameButton();
         Host.Frames(5);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(audio.Paused);

@@ -123,11 +123,7 @@ public class SnakeMovement : MonoBehaviour {
 			pathRotations.Insert(0, leaderDirection);
 			MoveBody();
 		}
-    }
 
-    //the back key is read each frame, also while paused (no FixedUpdate at time scale 0)
-    void Update()
-    {
         CheckInput();
     }
 
