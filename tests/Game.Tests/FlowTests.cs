@@ -118,4 +118,74 @@ public class FlowTests
         Assert.True(music.isPlaying);
         Assert.Equal(0.2f, music.volume, 3);
     }
+    static List<Mixpanel.Call> Sent(string name) { return Mixpanel.Sent.Where(c => c.name == name).ToList(); }
+
+    [Fact]
+    public void AnalyticsReportsOpeningLevelsQuitsRestartsResultsClosingAndTutorialProgress()
+    {
+        AnalyticsManager a = null;
+        Host.Load("StartMenu", () => { Scenes.Audio(); a = Scenes.Analytics(); });
+        Host.Frame();
+        Assert.Equal(new[] { "people.set", "gameOpened" }, Mixpanel.Sent.Select(c => c.name));
+        Assert.Equal("None", Mixpanel.Sent[0].properties["highestLevelPlayed"]);
+        Assert.Equal(1, Mixpanel.Sent[1].properties["timesPlayed"]);
+        a.timesCollided = 4;
+        Host.Load("Tutorial", () => Scenes.Make("Reset").With<ResetAnalyticsVars>());
+        Host.Frame();
+        Assert.Equal(0, a.timesCollided);
+        Assert.Equal(4, Sent("people.set")[1].properties["timesBounced"]);
+        Assert.Equal(1, Sent("levelStarted")[0].properties["timesPlayed"]);
+        a.UpdateTutorialProgress(3);
+        a.UpdateTutorialProgress(2);
+        Assert.Equal(new object[] { "10%", "50%" }, Sent("people.set").Where(c => c.properties.ContainsKey("tutorialProgress")).Skip(1).Select(c => c.properties["tutorialProgress"]));
+
+        Host.Load("Underworld", () =>
+        {
+            Scenes.Camera();
+            Scenes.Make("Reset").With<ResetAnalyticsVars>();
+            Scenes.Make("MainUI").With<MainUI>();
+            Scenes.Make("LevelManager").With<LevelManager>();
+            Scenes.Make("Prefabs").With<EnemyPrefabManager>(p => p.grubPrefab = Host.Prefab("Grub", g => g.With<Enemy>()));
+            Scenes.Make("Enemies").With<EnemyManager>(e => { e.enemyTypes = new[] { "Grub" }; e.howManyofeach = new[] { 3 }; });
+            Scenes.Snake();
+        });
+        Host.Frame();
+        Assert.Equal(1, PlayerPrefs.GetInt("timesPlayedUnderworld"));
+        EnemyManager.RemoveEnemy("Grub2");
+        a.LevelQuit();
+        Assert.Equal(2, Sent("levelQuit")[0].properties["enemiesLeft"]);
+        Assert.Equal(false, Sent("levelQuit")[0].properties["bossActivated"]);
+        LevelManager.instance.bossActivated = true;
+        a.LevelRestartedEvent();
+        Assert.Equal(true, Sent("levelRestart")[0].properties["bossActivated"]);
+        Assert.Equal(0, a.enemiesConsumed);
+        Host.Frame();
+        Assert.Equal(2, Sent("levelStarted").Last().properties["timesPlayed"]);
+        a.damageReceived = 2;
+        MainUI.instance.PauseGameButton();
+        Host.Frame();
+        Thread.Sleep(400);
+        Host.Frame();
+        MainUI.instance.PauseGameButton();
+        LevelManager.instance.levelComplete = true;
+        Host.Frames(3);
+        Dictionary<string, object> results = Assert.Single(Sent("levelResults")).properties;
+        Assert.Equal(9, results["totalSegments"]);
+        Assert.Equal(2, results["damageReceived"]);
+        Assert.InRange(TimeSpan.Parse((string)results["levelTime"]).TotalMilliseconds, 0, 200);
+
+        Host.ApplicationPause(true);
+        Host.ApplicationPause(false);
+        Host.ApplicationQuit();
+        Assert.Equal(new object[] { 3, 1 }, Sent("AppClosed").Select(c => c.properties["levelsPlayed"]));
+        Assert.Equal(1, Sent("AppClosed")[0].properties["levelsCompleted"]);
+        // the next run of the app sends no first-run profile
+        UnityEngine.Object.Destroy(a.gameObject);
+        AnalyticsManager.instance = null;
+        Mixpanel.SuperProperties.Clear();
+        Mixpanel.Sent.Clear();
+        Host.Load("StartMenu");
+        Host.Frame();
+        Assert.Equal(2, Assert.Single(Mixpanel.Sent).properties["timesPlayed"]);
+    }
 }
