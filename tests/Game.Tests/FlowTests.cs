@@ -188,4 +188,126 @@ public class FlowTests
         Host.Frame();
         Assert.Equal(2, Assert.Single(Mixpanel.Sent).properties["timesPlayed"]);
     }
+    [Fact]
+    public void LoadingScreenSitsOnTheCameraWhileALevelLoadsAndOffScreenOtherwise()
+    {
+        LoadingScreenManager m = null;
+        Host.Load("StartMenu", () =>
+        {
+            Scenes.Camera().transform.position = new Vector3(3, 4, -10);
+            m = Scenes.Make("Loading").With<LoadingScreenManager>();
+            m.gameObject.With<Animator>();
+        });
+        Host.Frame();
+        Assert.Equal(new Vector3(500, 0, 0), m.transform.position);
+        Assert.False(m.isLoading);
+        Application.LoadLevel("Underworld"); // a menu button
+        Host.Frame();
+        Assert.Equal(new Vector3(3, 4, 0), m.transform.position);
+        Assert.True(m.isLoading);
+    }
+
+    static Credits OpenCredits(float backgroundY)
+    {
+        Credits credits = null;
+        Host.Load("Credits", () =>
+        {
+            Scenes.Camera();
+            credits = Scenes.Make("Credits").With<Credits>(c =>
+            {
+                c.creditText = Scenes.Make("Text").With<Text>();
+                c.creditRect = Scenes.Make("Rect").With<ScrollRect>();
+                c.Background = Scenes.Make("Background").At(0, backgroundY);
+            });
+        });
+        return credits;
+    }
+
+    [Fact]
+    public void CreditsScrollByThemselvesAndByDragThenReturnToStartMenu()
+    {
+        Credits c = OpenCredits(0);
+        Transform text = c.creditRect.transform, back = c.Background.transform;
+        Host.Frames(10);
+        Assert.Equal(10 * 3.85f * Host.FrameTime, text.position.y, 4);
+        Assert.Equal(10 * 0.39f * Host.FrameTime, back.position.y, 4);
+        float t = text.position.y, b = back.position.y;
+        Host.PointerAt(Vector3.zero, true);
+        Host.Frame();
+        Host.PointerAt(Vector3.up, true); // a drag of one unit up
+        Host.Frame();
+        Assert.Equal(t + 30 * Host.FrameTime * 3.85f, text.position.y, 3);
+        Assert.Equal(b + 30 * Host.FrameTime * 0.39f, back.position.y, 3);
+        c.MenuButtonPressed();
+        Host.Frame();
+        Assert.Equal("StartMenu", Application.loadedLevelName);
+        Host.Pointer(Vector3.zero, false);
+        OpenCredits(1124.99f);
+        Host.Frames(2);
+        Assert.Equal("Credits", Application.loadedLevelName);
+        Host.Frames(2);
+        Assert.Equal("StartMenu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void ResolutionsAreGroupedByRatioAndAButtonSetsOne()
+    {
+        Host.SetResolutions(new Resolution(1024, 768), new Resolution(1280, 800), new Resolution(1920, 1080), new Resolution(1440, 960), new Resolution(1280, 720));
+        AspectRatioButtons buttons = null;
+        Host.Build(() => buttons = Scenes.Make("Buttons").With<AspectRatioButtons>());
+        Assert.Equal(new[] { "16:9 1920x1080", "16:9 1280x720", "16:10 1280x800", "3:2 1440x960", "4:3 1024x768" }, Host.Logs);
+        buttons.ButtonClicked(1440, 960);
+        Assert.Equal(1440, Screen.width);
+        Assert.Equal(960, Screen.height);
+        Assert.True(Screen.fullScreen);
+    }
+
+    [Fact]
+    public void TouchIndicatorFollowsThePointerWithTrailAndParticlesWhileSteering()
+    {
+        TouchIndicationManager touch = null;
+        Host.Load("Underworld", () =>
+        {
+            Scenes.Camera();
+            Scenes.Make("LevelManager").With<LevelManager>();
+            Scenes.Snake();
+            touch = Scenes.Make("Touch").With<TouchIndicationManager>();
+            touch.gameObject.With<ParticleSystem>();
+            touch.gameObject.With<TrailRenderer>();
+        });
+        ParticleSystem particles = touch.GetComponent<ParticleSystem>();
+        TrailRenderer trail = touch.GetComponent<TrailRenderer>();
+        Host.PointerAt(new Vector3(5, 3, 0), false);
+        Host.Frames(2);
+        Assert.Equal(5f, touch.transform.position.x, 3);
+        Assert.Equal(3f, touch.transform.position.y, 3);
+        Assert.Equal(-5f, touch.transform.position.z);
+        Assert.False(particles.enableEmission); // before the first tap
+        Assert.Equal(-1f, trail.time);
+        Host.PointerAt(new Vector3(5, 3, 0), true);
+        Host.Frame();
+        Assert.True(particles.enableEmission);
+        Assert.Equal(0.25f, trail.time);
+        Host.PointerAt(new Vector3(5, 3, 0), false);
+        Host.Frame();
+        Assert.False(particles.enableEmission);
+        Assert.Equal(-1f, trail.time);
+    }
+
+    [Fact]
+    public void BossEventIsRaisedWhileTheBossIsActive()
+    {
+        int calls = 0;
+        EventManager.OnBossActivation += () => calls++;
+        Host.Build(() =>
+        {
+            Scenes.Make("LevelManager").With<LevelManager>();
+            Scenes.Make("Events").With<EventManager>();
+        });
+        Host.Frames(3);
+        Assert.Equal(0, calls);
+        LevelManager.instance.bossActivated = true; // as the camera does on reaching the boss
+        Host.Frames(3);
+        Assert.Equal(3, calls);
+    }
 }
