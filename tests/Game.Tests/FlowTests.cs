@@ -310,4 +310,72 @@ public class FlowTests
         Host.Frames(3);
         Assert.Equal(3, calls);
     }
+    [Fact]
+    public void EndingWhitesOutShowsTheOuroborosZoomsOutWhenItEatsItselfAndLoadsCredits()
+    {
+        AudioManager audio = null; Camera cam = null; SnakeMovement snake = null;
+        GameObject white = null, ouroboros = null, particles = null, gradient = null;
+        Host.Load("Ending", () =>
+        {
+            audio = Scenes.Audio();
+            cam = Scenes.Camera();
+            white = Scenes.Make("White");
+            white.With<Image>();
+            ouroboros = Scenes.Make("Ouroboros").At(4, 6);
+            ouroboros.With<Animator>();
+            ouroboros.With<OuroborosAnimation>();
+            ouroboros.SetActive(false);
+            particles = Scenes.Make("Particles");
+            particles.SetActive(false);
+            gradient = Scenes.Make("Gradient");
+            gradient.With<Animator>().enabled = false;
+            gradient.With<EndingGradientAnimation>();
+            Scenes.Make("EndingManager").With<EndingManager>(e =>
+            {
+                e.whiteScreen = white; e.ouroboros = ouroboros; e.particles = particles; e.gradient = gradient;
+            });
+            snake = Scenes.Snake();
+            snake.gameObject.With<GravitySetter>(g => g.snake = snake.gameObject);
+            snake.tail.With<TailAnimation>();
+            Scenes.Make("Floor", "Ignore").At(0, -24).With<BoxCollider2D>(b => { b.size = new Vector2(100, 2); b.isTrigger = true; }).gameObject.With<Floor>();
+            cam.gameObject.With<CameraMovement>(c => { c.Parent = snake.head.transform; c.Boss = ouroboros.transform; });
+        });
+        foreach (GameObject part in snake.GetSnake()) part.With<Rigidbody2D>();
+        Animator tail = snake.tail.GetComponent<Animator>();
+        Host.Seconds(1.4f);
+        Assert.Equal(1f, white.GetComponent<Image>().color.a);
+        Assert.False(ouroboros.activeInHierarchy);
+        Assert.Equal(0f, snake.transform.position.y);
+        Assert.False(tail.GetBool("glow"));
+        Assert.Equal(0f, tail.GetFloat("Proximity")); // the ending's tail reads no proximity
+        GravitySetter.falling = true;
+        Host.Seconds(0.2f);
+        Assert.True(ouroboros.activeInHierarchy);
+        Assert.Equal(new Vector2(4, 6), (Vector2)cam.transform.position); // the camera is on the boss
+        Host.Seconds(3);
+        Assert.False(audio.musicSource.isPlaying); // the music faded out
+        Assert.True(ouroboros.GetComponent<Animator>().enabled);
+        ouroboros.GetComponent<Animator>().Play("SelfConsume_Death");
+        Host.Frame();
+        Assert.True(particles.activeInHierarchy);
+        Assert.Same(audio.mySfxClips[6], audio.sfxSource.clip);
+        Assert.Same(audio.myMusicClips[0], audio.musicSource.clip);
+        Assert.True(gradient.GetComponent<Animator>().enabled);
+        Host.Frames(2);
+        Assert.False(EndingManager.instance.zoomOut); // the camera took it, and it started once
+        Host.Seconds(2);
+        Assert.Equal(1 + 0.58f * 103 * Host.FrameTime, gradient.transform.localScale.x, 3); // it grew since the zoom frame
+        Assert.Equal(0.4f, audio.musicSource.volume, 1);
+        ouroboros.transform.position = new Vector3(-3, 2, 0);
+        Host.Seconds(2);
+        Assert.True(gradient == null);
+        Assert.Equal(new Vector2(-3, 2), (Vector2)cam.transform.position);
+        Assert.Equal(-23f, snake.transform.position.y, 4); // it fell onto the floor
+        Assert.All(snake.GetSnake(), part => Assert.Null(part.GetComponent<Rigidbody2D>()));
+        Host.Seconds(19);
+        Assert.Equal("Ending", Application.loadedLevelName);
+        Assert.Equal(27.4f, cam.orthographicSize);
+        Host.Seconds(0.4f);
+        Assert.Equal("Credits", Application.loadedLevelName);
+    }
 }
