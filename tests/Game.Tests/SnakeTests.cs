@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class SnakeTests
@@ -26,5 +28,126 @@ public class SnakeTests
         Assert.Equal(45f, snake.segment1.transform.eulerAngles.z, 1);
         Assert.Equal(0f, snake.segment5.transform.eulerAngles.z, 1);
         Assert.Equal(9, snake.GetSnake().Count);
+    }
+
+    static readonly string[] Types = { "Grub", "Moth", "Bat", "Mouse", "Lizard", "Toad", "Puffin", "Otter", "Walrus", "Firefly", "Crow", "Owl" };
+    static Dictionary<string, GameObject> prefabs;
+    static EnemyManager enemies;
+
+    // A body piece as a prefab holds it: sprite, animator, trigger on the Segment layer.
+    static GameObject Body(string name, string tag, string sprite, System.Action<GameObject> part)
+    {
+        return Host.Prefab(name, g =>
+        {
+            g.tag = tag; g.layer = 10;
+            g.With<SpriteRenderer>(r => r.sprite = new Sprite(sprite));
+            g.With<Animator>();
+            g.With<PolygonCollider2D>(c => { c.isTrigger = true; c.SetPath(0, Scenes.Square(0.35f)); });
+            part(g);
+        });
+    }
+
+    // An enemy prefab (off the snake's way) whose Death state removes it, with its segment.
+    static GameObject EnemyPrefab(string type)
+    {
+        GameObject seg = Body(type + " Segment", "Segment", "body_" + type.ToLower() + "_glow_sprite_0", g => g.With<Tier1SegmentAnimation>());
+        return Host.Prefab(type, g =>
+        {
+            g.tag = "Enemy";
+            g.transform.position = new Vector3(0, 30, 0);
+            Host.State<Death>(g.With<Animator>(), "Death");
+            g.With<CircleCollider2D>(c => c.isTrigger = true);
+            g.With<Enemy>(e => { e.numSegments = 3; e.segmentSprite = seg; });
+        });
+    }
+
+    // A level with its managers, every enemy prefab, and the player's snake.
+    static SnakeMovement Level(string name, System.Action<SnakeMovement> more = null)
+    {
+        SnakeMovement s = null;
+        Scenes.Level(name, () =>
+        {
+            Scenes.Camera(20);
+            Scenes.Make("LevelManager").With<LevelManager>();
+            Scenes.Analytics();
+            Scenes.Audio();
+            prefabs = new Dictionary<string, GameObject>();
+            EnemyPrefabManager pm = Scenes.Make("EnemyPrefabManager").With<EnemyPrefabManager>();
+            foreach (string t in Types) typeof(EnemyPrefabManager).GetField(t.ToLower() + "Prefab").SetValue(pm, prefabs[t] = EnemyPrefab(t));
+            enemies = Scenes.Make("EnemyManager").With<EnemyManager>(m => { m.enemyTypes = new string[0]; m.howManyofeach = new int[0]; });
+            s = Scenes.Snake();
+            s.underworldSegment = Body("Underworld Segment", "Segment", "body_underworld_segment", g => g.With<OriginalSegmentTransitions>());
+            s.underworldTail = Body("Underworld Tail", "Tail", "tail_underworld", g => Host.Child(g, "Checker").With<ProximityChecker>());
+            if (more != null) more(s);
+        });
+        return s;
+    }
+
+    // A grub of n segments touched by a consume area away from the snake, as when the snake has encircled it.
+    static void Feed(int n)
+    {
+        GameObject grub = (GameObject)Object.Instantiate(prefabs["Grub"], new Vector3(0, -25, 0), Quaternion.identity);
+        grub.GetComponent<Enemy>().numSegments = n;
+        Scenes.Make("Consume Area", "Ignore").At(0, -25).With<CircleCollider2D>(c => c.isTrigger = true).gameObject.With<ConsumeColliderScript>();
+    }
+
+    // The snake steered right until the n segments of an eaten grub have joined it.
+    static SnakeMovement Grown(string level, int n, System.Action<SnakeMovement> more = null)
+    {
+        SnakeMovement s = Level(level, more);
+        Feed(n);
+        Host.PointerAt(new Vector3(30, 0, 0), true);
+        Host.Frames(11 * n + 12);
+        return s;
+    }
+
+    [Fact]
+    public void BounceReversesTheHeadAwayFromAnEnemyAndLeavesItDizzyUntilControlReturns()
+    {
+        GameObject fox = null;
+        SnakeMovement s = Level("Underworld", _ =>
+        {
+            string[] passed = { "Checker", "Tail", "Lightning", "Projectile", "Keep Out", "Ignore" };
+            for (int i = 0; i < passed.Length; i++) Scenes.Make(passed[i], passed[i]).At(1 + i, 0.3f).With<CircleCollider2D>();
+            fox = Scenes.Make("Fox", "Enemy").At(9, 0);
+            fox.With<CircleCollider2D>();
+        });
+        Transform head = s.head.transform;
+        Host.PointerAt(new Vector3(15, 1, 0), true);
+        for (int i = 0; i < 100 && !FingerFollow.Dizzy; i++) Host.Frames(1);
+        Assert.True(FingerFollow.Dizzy && head.position.x > 7.5f, "bounced at the fox only: " + head.position);
+        Assert.Equal(1, AnalyticsManager.instance.timesCollided);
+        float hit = Vector3.Distance(head.position, fox.transform.position);
+        Host.Seconds(1.4f);
+        Assert.True(Vector3.Distance(head.position, fox.transform.position) > hit + 5, "reversed away: " + head.position);
+        Assert.True(FingerFollow.Dizzy && FingerFollow.reversingDirection);
+        Host.Seconds(0.1f);
+        Assert.False(FingerFollow.Dizzy || FingerFollow.reversingDirection);
+        // the finger still held steers back into the fox; a tap ends the second bounce at once
+        Vector3 beyond = fox.transform.position * 2 - head.position;
+        Host.PointerAt(beyond, true);
+        for (int i = 0; i < 200 && !FingerFollow.reversingDirection; i++) Host.Frames(1);
+        Assert.Equal(2, AnalyticsManager.instance.timesCollided);
+        Host.PointerAt(beyond, false);
+        Host.Frames(1);
+        Host.PointerAt(beyond, true);
+        Host.Frames(1);
+        Assert.False(FingerFollow.reversingDirection);
+        Host.Frames(1);
+        Assert.True(FingerFollow.canMove && !FingerFollow.Dizzy);
+
+        // in the Tutorial the first bounce shows the tap text
+        GameObject tap = null;
+        Scenes.Level("Tutorial", () =>
+        {
+            Scenes.Camera(20);
+            tap = Scenes.Make("Tap Text");
+            tap.SetActive(false);
+            Scenes.Make("TutorialUI").With<TutorialUI>(t => t.tapText = tap);
+            s = Scenes.Snake();
+            Scenes.Make("Rabbit", "Enemy").At(0.8f, 0).With<CircleCollider2D>();
+        });
+        Host.Frames(1);
+        Assert.True(tap.activeInHierarchy && !HeadColliderScript.firstBounce && FingerFollow.Dizzy);
     }
 }
