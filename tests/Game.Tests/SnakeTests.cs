@@ -150,4 +150,105 @@ public class SnakeTests
         Host.Frames(1);
         Assert.True(tap.activeInHierarchy && !HeadColliderScript.firstBounce && FingerFollow.Dizzy);
     }
+
+    [Fact]
+    public void BitingItselfCutsTheBodyRespawnsLostEnemiesAndRegrowsTheOriginalSegments()
+    {
+        SnakeMovement s = Grown("Underworld", 3);
+        List<GameObject> body = s.GetSnake();
+        GameObject[] grubPieces = body.GetRange(8, 3).ToArray();
+        Host.Seconds(3);
+        // turning back bites Segment 1; in a long snake only the last three go
+        Host.PointerAt(new Vector3(-30, 0, 0), true);
+        Host.Frames(4);
+        Assert.Equal(1, AnalyticsManager.instance.timesSnipped);
+        Assert.Equal(9, body.Count);
+        Assert.Equal("Segment 7", body[7].name);
+        foreach (GameObject g in grubPieces)
+            Assert.True(g.GetComponent<Animator>().GetBool("detached") && !g.GetComponent<Collider2D>().enabled && !body.Contains(g));
+        Assert.Equal(1, enemies.GetEnemyCount());
+        Assert.Equal("Sfx5", AudioManager.instance.sfxSource.clip.name);
+        Host.Frames(1);
+        Assert.True(HeadColliderScript.isHit && s.invulnerable);
+        Animator first = body[1].GetComponent<Animator>();
+        Assert.True(first.GetBool("Hit") && first.GetCurrentAnimatorStateInfo(0).IsName("Original_Segment_Damage"));
+        // the head passes through its body while invulnerable
+        Host.Seconds(3);
+        Assert.Equal(1, AnalyticsManager.instance.timesSnipped);
+        Assert.Equal(9, body.Count);
+        Assert.False(HeadColliderScript.isHit || s.invulnerable);
+
+        // a short snake loses all its original segments and its tail
+        GameObject tail = s.tail;
+        Host.PointerAt(new Vector3(30, 0, 0), true);
+        Host.Frames(4);
+        Assert.Equal(2, AnalyticsManager.instance.timesSnipped);
+        Assert.Single(body);
+        Assert.True(tail.GetComponent<Animator>().GetBool("detached"));
+        Host.Seconds(1.9f);
+        Assert.True(s.invulnerable);
+        Assert.Single(body);
+        Host.Seconds(0.1f);
+        Assert.NotEqual(tail, s.tail);
+        Assert.False(s.tail.GetComponent<Collider2D>().enabled);
+        Assert.Equal(s.head, s.tail.GetComponentInChildren<ProximityChecker>().Target);
+        Host.Frames(11 * 8);
+        Assert.Equal(9, body.Count);
+        Assert.Equal("Segment 7", body[7].name);
+        Assert.Equal(s.tail, body[8]);
+        Assert.True(s.tail.GetComponent<Collider2D>().enabled && s.invulnerable);
+        Assert.Equal(1, enemies.GetEnemyCount());
+        // the detach animations end by removing the cut pieces
+        Animator cut = grubPieces[0].GetComponent<Animator>(), gone = tail.GetComponent<Animator>();
+        Host.State<SegmentDestruction>(cut, "Detached");
+        Host.State<TailDestruction>(gone, "Detached");
+        cut.Play("Detached"); gone.Play("Detached"); cut.Play("Gone"); gone.Play("Gone");
+        Host.Frames(1);
+        Assert.True(grubPieces[0] == null && tail == null);
+    }
+
+    [Fact]
+    public void EncirclingEnemiesEatsTheOnesInsideTheLoopAndTheMiddleCompletesTheLevel()
+    {
+        SnakeMovement s = Level("Underworld", sm =>
+        {
+            GameObject area = Host.Prefab("Consume Area", g => g.With<ConsumeColliderScript>());
+            area.tag = "Ignore";
+            sm.head.With<ConsumeScript>(c => c.prefab = area);
+            enemies.enemyTypes = new[] { "Grub", "Bat", "Mouse" };
+            enemies.howManyofeach = new[] { 1, 1, 1 };
+            prefabs["Grub"].transform.position = prefabs["Bat"].transform.position = new Vector3(0, 1.6f, 0);
+            prefabs["Mouse"].transform.position = new Vector3(6, 6, 0);
+            Host.State<Death>(prefabs["Bat"].With<BatAnimation>().GetComponent<Animator>(), "Bat_Death_Idle");
+            Scenes.Make("Middle", "Middle").At(0.3f, 1.6f).With<CircleCollider2D>(c => c.radius = 0.2f);
+        });
+        Host.Frames(1);
+        LevelManager.instance.bossActivated = true;
+        Animator grub = GameObject.Find("Grub").GetComponent<Animator>(), bat = GameObject.Find("Bat").GetComponent<Animator>();
+        GameObject mouse = GameObject.Find("Mouse");
+        // the head circles once, turning left, and meets the tail
+        float a = 0;
+        for (int i = 0; i < 120 && grub.GetComponent<Collider2D>() != null; i++, a += 2 * Mathf.PI / 86)
+        {
+            Host.PointerAt(s.head.transform.position + new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 3, true);
+            Host.Frames(1);
+        }
+        Assert.True(grub.GetCurrentAnimatorStateInfo(0).IsName("Death"));
+        Assert.True(bat.GetCurrentAnimatorStateInfo(0).IsName("Bat_Death_Idle"));
+        Assert.Null(bat.GetComponent<Collider2D>());
+        Assert.False(mouse.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Death"));
+        Assert.NotNull(mouse.GetComponent<Collider2D>());
+        // the first of the six segments has joined
+        Assert.Equal(new[] { 2, 3 }, s.segmentSetsToBeAdded.GetRange(0, 2).ToArray());
+        Assert.Equal(10, s.GetSnake().Count);
+        Assert.Equal("Sfx6", AudioManager.instance.sfxSource.clip.name);
+        Assert.Equal(0, AnalyticsManager.instance.timesCollided);
+        Assert.True(LevelManager.instance.levelComplete);
+        // the death animations end by removing the eaten enemies
+        grub.Play("Gone");
+        bat.Play("Gone");
+        Host.Frames(1);
+        Assert.True(grub == null && bat == null && mouse != null);
+        Assert.Equal(2, AnalyticsManager.instance.enemiesConsumed);
+    }
 }
