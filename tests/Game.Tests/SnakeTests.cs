@@ -251,4 +251,37 @@ public class SnakeTests
         Assert.True(grub == null && bat == null && mouse != null);
         Assert.Equal(2, AnalyticsManager.instance.enemiesConsumed);
     }
+
+    [Fact]
+    public void GrowingAddsSegmentsOneByOneBeforeTheTailThenGlowsAndIsInvulnerable()
+    {
+        SnakeMovement s = Level("Underworld");
+        List<GameObject> body = s.GetSnake();
+        for (int i = 0; i < body.Count; i++) body[i].GetComponent<SpriteRenderer>().sortingOrder = 20 - i;
+        Feed(3);
+        Host.PointerAt(new Vector3(30, 0, 0), true);
+        Host.Frames(1);
+        Assert.Equal(10, body.Count);
+        Host.Frames(10);
+        Assert.Equal(10, body.Count);
+        Host.Frames(1);
+        Assert.Equal(11, body.Count);
+        Host.Frames(10);
+        Assert.Equal(12, body.Count);
+        for (int i = 1; i < body.Count; i++)
+        {
+            Assert.Equal(i == 11 ? "Tail" : "Segment " + i, body[i].name);
+            Assert.True(body[i].GetComponent<SpriteRenderer>().sortingOrder < body[i - 1].GetComponent<SpriteRenderer>().sortingOrder);
+        }
+        Host.Frames(9);
+        Assert.False(s.invulnerable || body[9].GetComponent<Animator>().GetBool("Glowing"));
+        Host.Frames(1);
+        Assert.True(!s.addingSegment && s.invulnerable);
+        for (int i = 1; i < 11; i++) Assert.True(body[i].GetComponent<Animator>().GetBool("Glowing"));
+        Assert.False(body[11].GetComponent<Animator>().GetBool("Glowing"));
+        Host.Seconds(2.9f);
+        Assert.True(s.invulnerable);
+        Host.Seconds(0.2f);
+        Assert.False(s.invulnerable || body[1].GetComponent<Animator>().GetBool("Glowing") || body[9].GetComponent<Animator>().GetBool("Glowing"));
+    }
 }
