@@ -284,4 +284,32 @@ public class SnakeTests
         Host.Seconds(0.2f);
         Assert.False(s.invulnerable || body[1].GetComponent<Animator>().GetBool("Glowing") || body[9].GetComponent<Animator>().GetBool("Glowing"));
     }
+
+    [Fact]
+    public void EnemyRosterSpawnsTheConfiguredEnemiesWithUniqueNamesUntilAllAreEaten()
+    {
+        Level("Underworld", _ =>
+        {
+            enemies.enemyTypes = new[] { "Grub", "New Otter", "Mouse", "Dragon" };
+            enemies.howManyofeach = new[] { 2, 1, 1, 1 };
+        });
+        // Unity logs the exception of Instantiate(null) for the unknown type; nothing more spawns
+        Assert.IsType<System.ArgumentException>(Record.Exception(() => Host.Frames(1)));
+        Assert.Contains("type wasn't found", Host.Logs);
+        GameObject[] spawned = GameObject.FindGameObjectsWithTag("Enemy");
+        Assert.Equal(new[] { "Grub", "Grub", "Otter", "Mouse" }, System.Array.ConvertAll(spawned, g => g.name));
+        Assert.Equal(new[] { "Grub1", "Grub2", "New Otter3", "Mouse4" }, System.Array.ConvertAll(spawned, g => g.GetComponent<Enemy>().getName()));
+        Assert.Equal(4, enemies.GetEnemyCount());
+        foreach (GameObject g in spawned)
+        {
+            Host.Frames(1);
+            Assert.False(enemies.noEnemiesLeft);
+            g.GetComponent<Animator>().Play("Death");
+            g.GetComponent<Animator>().Play("Gone");
+        }
+        Host.Frames(2);
+        Assert.True(enemies.noEnemiesLeft);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
+        Assert.Equal(4, AnalyticsManager.instance.enemiesConsumed);
+    }
 }
