@@ -69,7 +69,7 @@ public class SnakeTests
         {
             Scenes.Camera(20);
             Scenes.Make("LevelManager").With<LevelManager>();
-            Scenes.Analytics();
+            if (AnalyticsManager.instance == null) Scenes.Analytics();
             Scenes.Audio();
             prefabs = new Dictionary<string, GameObject>();
             EnemyPrefabManager pm = Scenes.Make("EnemyPrefabManager").With<EnemyPrefabManager>();
@@ -311,5 +311,38 @@ public class SnakeTests
         Assert.True(enemies.noEnemiesLeft);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
         Assert.Equal(4, AnalyticsManager.instance.enemiesConsumed);
+    }
+
+    // A salamander or fireball touching the snake's head.
+    static void Burn(SnakeMovement s, string name, string tag)
+    {
+        Scenes.Make(name, tag).At(s.head.transform.position.x, 0).With<CircleCollider2D>(c => { c.isTrigger = true; c.radius = 0.3f; }).gameObject.With<SnakeDamage>();
+        Host.Frames(2);
+    }
+
+    [Fact]
+    public void DamageCostsSegmentsByLevelButNeverBelowTheStartingSize()
+    {
+        SnakeMovement s = Grown("Underworld", 3);
+        Burn(s, "Fireball", "Projectile");
+        Assert.Equal(11, s.GetSnake().Count);
+        Assert.Equal(1, AnalyticsManager.instance.damageReceived);
+        Assert.Equal("Sfx5", AudioManager.instance.sfxSource.clip.name);
+        // the grub segment left shows the hit while isHit lasts
+        Animator grub = s.GetSnake()[8].GetComponent<Animator>();
+        Assert.True(HeadColliderScript.isHit && grub.GetBool("Hit") && grub.GetCurrentAnimatorStateInfo(0).IsName("Segment_Damaged"));
+        Host.Frames(5);
+        Assert.False(HeadColliderScript.isHit || grub.GetBool("Hit"));
+
+        s = Grown("Ice", 3);
+        Burn(s, "Salamander", "Enemy");
+        Assert.Equal(10, s.GetSnake().Count);
+        Assert.Equal(3, AnalyticsManager.instance.damageReceived);
+
+        s = Level("Fire");
+        Burn(s, "Fireball", "Projectile");
+        Assert.Equal(9, s.GetSnake().Count);
+        Assert.Contains("Snake Too Small To Damage", Host.Logs);
+        Assert.Equal(3, AnalyticsManager.instance.damageReceived);
     }
 }
