@@ -70,7 +70,7 @@ public class SnakeTests
             Scenes.Camera(20);
             Scenes.Make("LevelManager").With<LevelManager>();
             if (AnalyticsManager.instance == null) Scenes.Analytics();
-            Scenes.Audio();
+            if (AudioManager.instance == null) Scenes.Audio();
             prefabs = new Dictionary<string, GameObject>();
             EnemyPrefabManager pm = Scenes.Make("EnemyPrefabManager").With<EnemyPrefabManager>();
             foreach (string t in Types) typeof(EnemyPrefabManager).GetField(t.ToLower() + "Prefab").SetValue(pm, prefabs[t] = EnemyPrefab(t));
@@ -344,5 +344,58 @@ public class SnakeTests
         Assert.Equal(9, s.GetSnake().Count);
         Assert.Contains("Snake Too Small To Damage", Host.Logs);
         Assert.Equal(3, AnalyticsManager.instance.damageReceived);
+    }
+
+    [Fact]
+    public void FrostBreathFreezesTheSnakeAndLightningStunsItWhileTheCrowsAttack()
+    {
+        GameObject crow = null;
+        SnakeMovement s = Grown("Heaven", 3, sm =>
+        {
+            sm.head.With<FreezeSnake>();
+            GameObject home = Scenes.Make("Crow Home").At(0, 8);
+            Scenes.Make("CrowManager").With<CrowManager>(c => c.waypoints = new List<GameObject> { home });
+            Scenes.Make("EnemyBounds").With<CircleCollider2D>(c => { c.radius = 50; c.enabled = false; });
+            crow = Scenes.Make("Crow", "Enemy");
+            crow.With<Animator>();
+            crow.With<EnemyMovement>();
+            crow.With<CrowAnimation>(c => { c.movementSpeed = 10; c.rotationSpeed = 1; });
+            crow.With<CircleCollider2D>(c => c.isTrigger = true);
+            crow.With<SnakeDamage>();
+        });
+        Transform head = s.head.transform;
+        List<GameObject> body = s.GetSnake();
+        GameObject breath = Scenes.Make("Frost Breath", "Projectile").At(head.position.x + 0.5f, 0);
+        breath.With<CircleCollider2D>(c => c.isTrigger = true);
+        Host.Frames(2);
+        breath.SetActive(false);
+        Vector3 frozenAt = head.position;
+        Assert.True(s.frozen && !FingerFollow.canMove && body[10].GetComponent<Animator>().GetBool("Frozen"));
+        Host.Seconds(2.9f);
+        Assert.Equal(frozenAt, head.position);
+        Host.Seconds(0.2f);
+        Assert.False(s.frozen || body[1].GetComponent<Animator>().GetBool("Frozen"));
+        Assert.NotEqual(frozenAt, head.position);
+
+        // owl lightning stuns the snake; the crows go for its middle segment
+        GameObject bolt = Scenes.Make("Lightning", "Lightning").At(head.position.x + 0.5f, 0);
+        bolt.With<BoxCollider2D>(b => { b.isTrigger = true; b.size = new Vector2(1, 4); });
+        bolt.With<LightningAnimation>();
+        Host.Frames(2);
+        bolt.SetActive(false);
+        Assert.True(s.frozen && body[5].GetComponent<Animator>().GetBool("Stunned"));
+        Assert.True(crow.GetComponent<Animator>().GetBool("Attacking") && !crow.GetComponent<EnemyMovement>().enabled);
+        int n = 0;
+        for (; n < 100 && body.Count == 12; n++) Host.Frames(1);
+        Assert.Equal(11, body.Count);
+        Assert.Equal(1, AnalyticsManager.instance.damageReceived);
+        Assert.True(Vector3.Distance(crow.transform.position, body[5].transform.position) < 1.5f, "the crow struck the middle: " + crow.transform.position);
+        Assert.False(crow.GetComponent<Animator>().GetBool("Attacking"));
+        Host.Frames(170 - n);
+        Assert.True(s.frozen && body[5].GetComponent<Animator>().GetBool("Stunned"));
+        Host.Frames(5);
+        Assert.False(s.frozen || body[5].GetComponent<Animator>().GetBool("Stunned"));
+        Assert.Equal(new Vector3(0, 8, 0), crow.transform.position);
+        Assert.True(crow.GetComponent<EnemyMovement>().enabled);
     }
 }
