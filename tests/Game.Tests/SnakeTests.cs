@@ -398,4 +398,90 @@ public class SnakeTests
         Assert.Equal(new Vector3(0, 8, 0), crow.transform.position);
         Assert.True(crow.GetComponent<EnemyMovement>().enabled);
     }
+
+    static void Near(Vector2 expected, Vector2 actual)
+    {
+        Assert.True(Vector2.Distance(expected, actual) < 0.01f, "expected " + expected + ", was " + actual);
+    }
+
+    [Fact]
+    public void CameraFollowsTheHeadZoomsOutAsItGrowsAndVisitsTheBoss()
+    {
+        Transform boss = null;
+        SnakeMovement s = Level("Underworld", sm =>
+        {
+            boss = Scenes.Make("Boss").At(-30, -30).transform;
+            Camera.main.gameObject.With<CameraMovement>(c => { c.Parent = sm.head.transform; c.Boss = boss; });
+            sm.transform.position = new Vector3(40, 45, 0);
+        });
+        Camera cam = Camera.main;
+        Host.Frames(1);
+        // 16:9 in a level: size 7, zooming out at once for 9 pieces; the head is followed up to the clamps
+        Assert.InRange(cam.orthographicSize, 7f, 7.05f);
+        Host.Seconds(8);
+        Assert.Equal(8f, cam.orthographicSize);
+        Near(new Vector2(34.3f, 40.6f), cam.transform.position);
+        Feed(18);
+        Host.PointerAt(new Vector3(-100, 45, 0), true);
+        for (int i = 0; i < 600 && !LevelManager.instance.bossActivated; i++) Host.Frames(1);
+        Assert.Equal(27, s.GetSnake().Count);
+        Assert.Equal((Vector2)boss.position, (Vector2)cam.transform.position);
+        Host.Seconds(0.9f);
+        Assert.Equal((Vector2)boss.position, (Vector2)cam.transform.position);
+        Host.Seconds(0.3f);
+        Assert.NotEqual((Vector2)boss.position, (Vector2)cam.transform.position);
+        Assert.Equal(13f, cam.orthographicSize);
+
+        // 4:3 in the Tutorial: size 10; the miniboss length, 7 s at the miniboss, then the ghost snake fades
+        Host.SetScreen(1024, 768);
+        Host.Pointer(Vector3.zero, false);
+        GameObject ghost = null;
+        Scenes.Level("Tutorial", () =>
+        {
+            Scenes.Camera();
+            Scenes.Make("LevelManager").With<LevelManager>();
+            GameObject white = Scenes.Make("White Screen");
+            white.With<Image>(i => { i.enabled = false; i.color = Color.clear; });
+            Scenes.Make("TutorialUI").With<TutorialUI>(t => t.tapText = white);
+            Scenes.Make("RabbitManager").With<RabbitManager>(r =>
+            {
+                r.minibossActivLength = 9; r.whiteScreen = white; r.spawnPoint = new[] { white.transform }; r.ghostRabbitPrefab = Host.Prefab("Ghost Rabbit");
+            });
+            ghost = Scenes.Make("Ghost Snake Boss");
+            GameObject g = Scenes.Make("Ghost Head", parent: ghost);
+            g.With<SpriteRenderer>();
+            ghost.With<AutomatedSnakeMovement>(a => { a.leader = a.head = a.tail = g; a.segment = new GameObject[0]; a.path = new[] { g.transform }; a.delay = 100; });
+            s = Scenes.Snake();
+            Camera.main.gameObject.With<CameraMovement>(c => { c.Parent = s.head.transform; c.Boss = Scenes.Make("Miniboss").At(5, 0).transform; });
+        });
+        cam = Camera.main;
+        Host.Frames(1);
+        Assert.Equal(10f, cam.orthographicSize);
+        Host.Seconds(0.3f);
+        Assert.True(LevelManager.instance.bossActivated);
+        Host.Seconds(6.8f);
+        Assert.True(ghost != null && !RabbitManager.instance.snakeDead);
+        Host.Seconds(0.2f);
+        Assert.True(ghost == null && RabbitManager.instance.snakeDead);
+
+        // the other camera scripts: CameraZoom eases to 20, NewCameraMovment follows within its clamps; Sun and Moon orbit
+        Host.SetScreen(1920, 1080);
+        GameObject target = null, sun = null, moon = null;
+        Scenes.Level("StartMenu", () =>
+        {
+            target = Scenes.Make("Target").At(50, 60);
+            Scenes.Camera().gameObject.With<NewCameraMovment>(c => c.Parent = target.transform);
+            Camera.main.gameObject.With<CameraZoom>();
+            sun = Scenes.Make("Sun").At(10, 0);
+            sun.With<OrbitMovement>();
+            moon = Scenes.Make("Moon").At(10, 0);
+            moon.With<OrbitMovement>();
+        });
+        Host.Seconds(1);
+        Assert.Equal(20 - 8.75f * (float)System.Math.Pow(0.98, 50), Camera.main.orthographicSize, 3);
+        Near(new Vector2(10 * Mathf.Cos(20 * Mathf.Deg2Rad), -10 * Mathf.Sin(20 * Mathf.Deg2Rad)), sun.transform.position);
+        Near(new Vector2(10 * Mathf.Cos(10 * Mathf.Deg2Rad), -10 * Mathf.Sin(10 * Mathf.Deg2Rad)), moon.transform.position);
+        Host.Seconds(10);
+        Near(new Vector2(36.3f, 39.7f), Camera.main.transform.position);
+    }
 }
