@@ -182,7 +182,7 @@ namespace UnityEngine
         public bool enabled = true;
         internal bool awoken, started;
         internal virtual void InitBehaviour() { }
-        internal bool Live { get { return enabled && !destroyed && !dying && gameObject.activeInHierarchy; } }
+        internal bool Live { get { return enabled && !destroyed && !dying && !gameObject.dying && gameObject.activeInHierarchy; } }
     }
 
     public class Coroutine
