@@ -26,8 +26,9 @@ namespace UnityEngine
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         Dictionary<string, List<StateMachineBehaviour>> behaviours = new Dictionary<string, List<StateMachineBehaviour>>();
         internal Dictionary<string, float> lengths = new Dictionary<string, float>();
-        string state;
-        float timeInState;
+        string state, queued;
+        float timeInState, queuedTime;
+        bool changing;
 
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
@@ -54,10 +55,17 @@ namespace UnityEngine
 
         void Enter(string stateName, float normalizedTime)
         {
+            // Play from a state behaviour's callback takes effect after the change under way, as Unity defers it.
+            if (changing) { queued = stateName; queuedTime = normalizedTime; return; }
+            changing = true;
             if (state != null) foreach (StateMachineBehaviour b in States(state).ToArray()) b.OnStateExit(this, Info(), 0);
             state = stateName;
             timeInState = normalizedTime * Length(stateName);
             foreach (StateMachineBehaviour b in States(state).ToArray()) b.OnStateEnter(this, Info(), 0);
+            changing = false;
+            string next = queued;
+            queued = null;
+            if (next != null && next != state) Enter(next, queuedTime);
         }
 
         internal void Tick()

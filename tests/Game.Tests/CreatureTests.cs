@@ -86,4 +86,111 @@ public class CreatureTests
         Host.Frame();
         Assert.False(move.enabled);
     }
+
+    [Fact]
+    public void MothCirclesAFreeOutpostAndFreesItWhenItDies()
+    {
+        GameObject moth = null;
+        MothBulbAnimation bulb = null;
+        OutpostManager outposts = null;
+        Host.Build(() =>
+        {
+            outposts = Scenes.Make("OutpostManager").With<OutpostManager>(o =>
+            {
+                o.openOutposts = new List<GameObject>();
+                o.outpost1 = Scenes.Make("Outpost1").At(10, 0); o.outpost2 = Scenes.Make("Outpost2").At(-10, 0);
+                o.outpost3 = o.outpost4 = o.outpost5 = o.outpost6 = o.outpost7 = o.outpost8 = Scenes.Make("Outpost").At(0, 10);
+            });
+            moth = Scenes.Make("Moth", "Enemy");
+            moth.With<Animator>();
+            moth.With<MothAnimation>();
+            bulb = Scenes.Make("Bulb", "Untagged", moth).With<MothBulbAnimation>(b => b.animationDeterminant = 5);
+            bulb.gameObject.With<Animator>();
+        });
+        GameObject outpost = outposts.outpost1;
+        Host.Frame();
+        Assert.DoesNotContain(outpost, outposts.openOutposts);
+        Assert.Equal(7, outposts.openOutposts.Count);
+        Animator bulbAnim = bulb.GetComponent<Animator>();
+        Assert.Equal(5, bulbAnim.GetInteger("Animation"));
+        int left = bulb.animationDeterminant;
+        Host.Frame();
+        Assert.Equal(left - 1, bulb.animationDeterminant);
+        Host.Frames(5);
+        Assert.Equal(0, bulbAnim.GetInteger("Animation"));
+        // circles its outpost at radius 4, 80 degrees a second
+        Vector3 from = moth.transform.position - outpost.transform.position;
+        Host.Seconds(1);
+        Vector3 to = moth.transform.position - outpost.transform.position;
+        Assert.Equal(4f, to.magnitude, 2);
+        Assert.Equal(80f, Vector3.Angle(from, to), 0);
+        // a second moth takes the next free outpost
+        GameObject moth2 = Object.Instantiate(moth);
+        Host.Frame();
+        Assert.Equal(4f, Vector3.Distance(moth2.transform.position, outposts.outpost2.transform.position), 2);
+        // dead: stops and frees the outpost once
+        moth.GetComponent<Animator>().Play("Death");
+        Host.Frame();
+        Vector3 at = moth.transform.position;
+        Host.Frames(5);
+        Assert.Equal(at, moth.transform.position);
+        Assert.Equal(outpost, outposts.openOutposts[outposts.openOutposts.Count - 1]);
+        Assert.Equal(7, outposts.openOutposts.Count);
+    }
+
+
+    [Fact]
+    public void BatInTheLevelFlashesItsConeTakesOffAndReturnsToRest()
+    {
+        SnakeMovement snake = null;
+        BatAnimation bat = null;
+        SnakeDetection cone = null;
+        Animator anim = null;
+        Color calm = new Color(1, 1, 1, 0.3f), flash = new Color(1, 0, 0, 0.6f);
+        Scenes.Level("Underworld", () =>
+        {
+            Scenes.Camera();
+            Scenes.Make("LevelManager").With<LevelManager>();
+            Scenes.Audio();
+            Scenes.Analytics();
+            snake = Scenes.Snake();
+            GameObject b = Circle("Bat", "Enemy", 3, 3, 1);
+            anim = b.With<Animator>();
+            Host.State<AllowBatMovement>(anim, "Bat_Landing");
+            Host.State<BatIdleEntry>(anim, "Bat_Landing");
+            bat = b.With<BatAnimation>();
+            GameObject c = Circle("Vision Cone", "Ignore", 0, 0, 1);
+            c.transform.parent = b.transform;
+            c.transform.position = new Vector3(3, 0, 0);
+            c.With<SpriteRenderer>();
+            c.With<Animator>();
+            cone = c.With<SnakeDetection>(d => { d.defaultColor = calm; d.flashColor = flash; });
+        });
+        SpriteRenderer coneSprite = cone.GetComponent<SpriteRenderer>();
+        Host.PointerAt(new Vector3(9, 0, 0), true);
+        Host.Seconds(0.5f);
+        Assert.NotEqual(calm, coneSprite.color); // the head is in the cone: it flashes
+        Assert.Equal(BatAnimation.BatState.idle, bat.GetState());
+        Host.Seconds(1.2f);
+        Assert.Equal(BatAnimation.BatState.idle, bat.GetState());
+        Host.Seconds(0.1f);
+        Assert.Equal(BatAnimation.BatState.flying, bat.GetState());
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Bat_TakeOff"));
+        Host.Seconds(0.5f);
+        Assert.Equal(calm, coneSprite.color);
+        // the head passes through the flying bat
+        Host.PointerAt(new Vector3(3, 3, 0), true);
+        Host.Seconds(1.5f);
+        Assert.True(Vector3.Distance(snake.head.transform.position, bat.transform.position) < 1.4f);
+        Assert.Equal(0, AnalyticsManager.instance.timesCollided);
+        Assert.False(FingerFollow.reversingDirection);
+        // back to rest
+        anim.Play("Bat_Flying");
+        anim.Play("Bat_Landing");
+        Assert.Equal(BatAnimation.BatState.flying, bat.GetState());
+        anim.Play("Bat_Land_End");
+        Assert.Equal(BatAnimation.BatState.idle, bat.GetState());
+        Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Bat_Idle"));
+        Assert.True(cone.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Bat_Vision_Idle"));
+    }
 }
