@@ -193,4 +193,71 @@ public class CreatureTests
         Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Bat_Idle"));
         Assert.True(cone.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Bat_Vision_Idle"));
     }
+
+
+    static List<GameObject> Points(int n, float x, float y)
+    {
+        var l = new List<GameObject>();
+        for (int i = 0; i < n; i++) l.Add(Scenes.Make("Spawn" + i).At(x + i, y));
+        return l;
+    }
+
+    [Fact]
+    public void MouseTakesASpawnPointWalksAndStopsByItsTimersAndFreesThePoint()
+    {
+        MouseSpawnManager spawns = null;
+        MouseAnimation mouse = null;
+        Host.Build(() =>
+        {
+            Circle("EnemyBounds", "Untagged", 0, 0, 40, false);
+            Circle("Knot Collider", "Middle", 0, 0, 5, false);
+            Scenes.Make("Head", "Head").At(0, -30);
+            var p = Points(10, 20, 20);
+            spawns = Scenes.Make("MouseSpawnManager").With<MouseSpawnManager>(m =>
+            {
+                m.spawnPoints = new List<GameObject>();
+                m.spawnIn1 = p[0]; m.spawnIn2 = p[1]; m.spawnIn3 = p[2]; m.spawnIn4 = p[3]; m.spawnIn5 = p[4];
+                m.spawnIn6 = p[5]; m.spawnIn7 = p[6]; m.spawnIn8 = p[7]; m.spawnIn9 = p[8]; m.spawnIn10 = p[9];
+            });
+            GameObject go = Scenes.Make("Mouse", "Enemy");
+            go.With<Animator>();
+            mouse = go.With<MouseAnimation>();
+        });
+        Animator anim = mouse.GetComponent<Animator>();
+        Host.Frame();
+        Vector3 spawn = mouse.transform.position;
+        GameObject point = spawns.spawnIn1;
+        foreach (GameObject p in new[] { spawns.spawnIn1, spawns.spawnIn2, spawns.spawnIn3, spawns.spawnIn4, spawns.spawnIn5, spawns.spawnIn6, spawns.spawnIn7, spawns.spawnIn8, spawns.spawnIn9, spawns.spawnIn10 })
+            if (p.transform.position == spawn) point = p;
+        Assert.DoesNotContain(point, spawns.spawnPoints);
+        Assert.Equal(9, spawns.spawnPoints.Count);
+        float idleAt = mouse.timeToIdle;
+        Assert.InRange(idleAt, 10, 19);
+        Assert.True(anim.GetBool("Start Walking"));
+        Host.Seconds(0.46f);
+        Assert.Equal(spawn, mouse.transform.position);
+        Host.Seconds(0.1f);
+        Assert.True(anim.GetBool("Walk"));
+        Vector3 a = mouse.transform.position;
+        Host.Frame();
+        Assert.Equal(1f * Host.FrameTime, Vector3.Distance(a, mouse.transform.position), 4);
+        // stops once its walking time is up, idles, walks again 4 s after stopping
+        Host.Seconds(idleAt - 0.6f);
+        Assert.True(anim.GetBool("Walk"));
+        Host.Seconds(0.1f);
+        Assert.True(anim.GetBool("Stop Walking"));
+        a = mouse.transform.position;
+        Host.Seconds(1);
+        Assert.True(anim.GetBool("Idle"));
+        Host.Seconds(2.8f);
+        Assert.Equal(a, mouse.transform.position);
+        Host.Seconds(0.8f);
+        Assert.NotEqual(a, mouse.transform.position);
+        // dead: the point is free again, once
+        anim.Play("Death");
+        Host.Frames(5);
+        Assert.Equal(10, spawns.spawnPoints.Count);
+        Assert.Contains(point, spawns.spawnPoints);
+        Assert.False(mouse.alive);
+    }
 }

@@ -24,7 +24,7 @@ public class MouseAnimation : MonoBehaviour
 
     private int randSpawnIn;                                    //rand spawn number
     private GameObject newRandSpawnIn;                          //a rand game from the spawnpoint list
-    private bool respawnNeeded;                                 //bool that creates a new spawnpoint if there is respawn needed
+    private bool respawnNeeded = true;                          //bool that creates a new spawnpoint if there is respawn needed
     CircleCollider2D Edge;                                      //Edge of the level
     CircleCollider2D Middle;                                    //Middle of the level
     GameObject[] enemies;                                       //contains the game objects enemies
@@ -217,9 +217,6 @@ public class MouseAnimation : MonoBehaviour
             //the mouse is no longer alive
             alive = false;
          
-            //deathmanager
-            DeathManager();
-
             //if respawn is needed
             if (respawnNeeded)
             {

@@ -12,7 +12,7 @@ public class LizardAnimation : MonoBehaviour {
     int randSpawnIn;
     GameObject newRandSpawnIn;
 
-    bool respawnNeeded;
+    bool respawnNeeded = true;
 
     public float idleWalk = 2;
 
@@ -155,8 +155,6 @@ public class LizardAnimation : MonoBehaviour {
         if (lizardAnim.GetCurrentAnimatorStateInfo(0).IsName("Death")) {
             alive = false;
             State = "Dead";
-
-            DeathManager();
 
             if (respawnNeeded) {
                 LizardSpawnManager.instance.spawnPoints.Add(newRandSpawnIn);
