@@ -260,4 +260,76 @@ public class CreatureTests
         Assert.Contains(point, spawns.spawnPoints);
         Assert.False(mouse.alive);
     }
+
+
+    [Fact]
+    public void LizardHidesWhenItSeesTheSnakeAndFreesItsPointWhenItDies()
+    {
+        LizardSpawnManager spawns = null;
+        LizardAnimation lizard = null;
+        GameObject seg = null;
+        Host.Build(() =>
+        {
+            Circle("EnemyBounds", "Untagged", 0, 0, 40, false);
+            Scenes.Make("Head", "Head").At(0, -30);
+            var p = Points(6, 20, 20);
+            spawns = Scenes.Make("LizardSpawnManager").With<LizardSpawnManager>(m =>
+            {
+                m.spawnPoints = new List<GameObject>();
+                m.spawnIn1 = p[0]; m.spawnIn2 = p[1]; m.spawnIn3 = p[2]; m.spawnIn4 = p[3]; m.spawnIn5 = p[4]; m.spawnIn6 = p[5];
+            });
+            GameObject go = Circle("Lizard", "Enemy", 0, 0, 0.5f);
+            go.With<Animator>();
+            Transform from = Scenes.Make("Start View", "Untagged", go).At(0, 1).transform;
+            Transform to = Scenes.Make("End View", "Untagged", go).At(0, 6).transform;
+            lizard = go.With<LizardAnimation>(l => { l.startView = from; l.endView = to; });
+            seg = Scenes.Make("Segment 2", "Segment").At(0, 100);
+        });
+        Animator anim = lizard.GetComponent<Animator>();
+        Host.Frame();
+        GameObject point = spawns.spawnIn1;
+        foreach (GameObject p in new[] { spawns.spawnIn1, spawns.spawnIn2, spawns.spawnIn3, spawns.spawnIn4, spawns.spawnIn5, spawns.spawnIn6 })
+            if (p.transform.position == lizard.transform.position) point = p;
+        Assert.Equal(20, point.transform.position.y);
+        Assert.Equal(5, spawns.spawnPoints.Count);
+        Assert.DoesNotContain(point, spawns.spawnPoints);
+        Host.Frames(2);
+        Assert.True(anim.GetBool("Walk"));
+        // a segment off the Segment layer, or out of the line of sight, is not seen
+        seg.With<CircleCollider2D>(c => c.radius = 4);
+        seg.transform.position = lizard.transform.position;
+        Host.Seconds(1);
+        Assert.True(anim.GetBool("Walk"));
+        seg.layer = 10;
+        seg.transform.position = lizard.transform.position + lizard.transform.up * 30;
+        Host.Seconds(1);
+        Assert.True(anim.GetBool("Walk"));
+        // seen for half a second: it camouflages and stops
+        seg.transform.position = lizard.transform.position;
+        Host.Seconds(0.4f);
+        Assert.True(anim.GetBool("Walk"));
+        Host.Seconds(0.2f);
+        Assert.False(anim.GetBool("Walk"));
+        Assert.True(anim.GetBool("Dissappear"));
+        Vector3 hidden = lizard.transform.position;
+        // underground for 5 s at least, and while the snake is in sight; back up in 1.9 s, then walking
+        Host.Seconds(6);
+        Assert.True(anim.GetBool("Dissappear"));
+        Assert.Equal(hidden, lizard.transform.position);
+        seg.transform.position = new Vector3(0, 100, 0);
+        Host.Frames(2);
+        Assert.True(anim.GetBool("Reappear"));
+        Host.Seconds(1.8f);
+        Assert.False(anim.GetBool("Walk"));
+        Host.Seconds(0.2f);
+        Assert.True(anim.GetBool("Walk"));
+        hidden = lizard.transform.position;
+        Host.Frames(10);
+        Assert.Equal(1.5f * 10 * Host.FrameTime, Vector3.Distance(hidden, lizard.transform.position), 3);
+        // dead: the point is free again, once
+        anim.Play("Death");
+        Host.Frames(5);
+        Assert.Equal(6, spawns.spawnPoints.Count);
+        Assert.Contains(point, spawns.spawnPoints);
+    }
 }
