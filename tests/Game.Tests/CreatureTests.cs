@@ -332,4 +332,89 @@ public class CreatureTests
         Assert.Equal(6, spawns.spawnPoints.Count);
         Assert.Contains(point, spawns.spawnPoints);
     }
+
+
+    [Fact]
+    public void ToadAimsChargesFiresAtTheHeadAndHopsToAFreeNeighbour()
+    {
+        ToadSpawnManager nodes = null;
+        ToadAnimation toad = null;
+        GameObject head = null;
+        GameObject shot = Host.Prefab("Toad Projectile", go =>
+        {
+            go.With<SpriteRenderer>();
+            go.With<CircleCollider2D>(c => { c.radius = 0.2f; c.isTrigger = true; });
+            go.With<ToadProjectile>(p => { p.Speed = 10; p.Lifetime = 1.5f; });
+        });
+        Host.Build(() =>
+        {
+            head = Circle("Head", "Head", 0, -50, 0.5f);
+            nodes = Scenes.Make("ToadSpawnManager").With<ToadSpawnManager>(m =>
+            {
+                m.Nodes = new GameObject[6];
+                for (int i = 0; i < 6; i++)
+                    m.Nodes[i] = Scenes.Make("Node" + i).At(10 * Mathf.Cos(i * 60 * Mathf.Deg2Rad), 10 * Mathf.Sin(i * 60 * Mathf.Deg2Rad));
+            });
+            GameObject go = Scenes.Make("Toad", "Enemy");
+            go.With<Animator>();
+            toad = go.With<ToadAnimation>(t =>
+            {
+                t.ProjectilePrefab = shot; t.rangeEnter = 6; t.rangeExit = 8; t.rotationSpeed = 5; t.moveSpeed = 5;
+                t.aimTimer = 1; t.chargeTimer = 0.5f;
+            });
+        });
+        Animator anim = toad.GetComponent<Animator>();
+        Host.Frame();
+        int n = System.Array.FindIndex(nodes.Nodes, x => x.transform.position == toad.transform.position);
+        Assert.True(n >= 0);
+        Assert.DoesNotContain(nodes.Nodes[n], nodes.OpenNodes);
+        Assert.DoesNotContain(n, nodes.indexOfNodes);
+        Vector3 pos = toad.transform.position;
+        Assert.Equal(1f, Vector3.Dot(toad.transform.up, -pos.normalized), 3); // faces the middle
+        Host.Seconds(1);
+        Assert.Equal(ToadAnimation.toadState.Idle, toad.curState);
+        // the head in range: it turns to it, charges after its aim time, fires along its facing
+        Vector3 toHead = Quaternion.Euler(0, 0, 40) * -pos.normalized;
+        head.transform.position = pos + toHead * 4;
+        Host.Seconds(0.5f);
+        Assert.Equal(ToadAnimation.toadState.Aim, toad.curState);
+        Assert.Equal(1f, Vector3.Dot(toad.transform.up, toHead), 3);
+        Host.Seconds(0.56f);
+        Assert.True(anim.GetBool("Charge"));
+        Assert.Null(GameObject.Find("Toad Projectile"));
+        Host.Seconds(0.56f);
+        GameObject p = GameObject.Find("Toad Projectile");
+        Assert.NotNull(p);
+        // it hops to its free left neighbour, freeing its node
+        int left = (n + 5) % 6;
+        Assert.Contains(nodes.Nodes[n], nodes.OpenNodes);
+        Assert.DoesNotContain(nodes.Nodes[left], nodes.OpenNodes);
+        Assert.Equal(nodes.OpenNodes.Count, nodes.indexOfNodes.Count);
+        Assert.Equal(nodes.OpenNodes.IndexOf(nodes.Nodes[n]), nodes.indexOfNodes.IndexOf(n));
+        // the projectile hits the head: stops, hides, goes 3 s later
+        Host.Seconds(0.5f);
+        Assert.True(Vector3.Distance(p.transform.position, head.transform.position) < 0.8f);
+        Vector3 hit = p.transform.position;
+        Host.Seconds(0.5f);
+        Assert.Equal(hit, p.transform.position);
+        Assert.False(p.GetComponent<SpriteRenderer>().enabled);
+        Host.Seconds(2);
+        Assert.NotNull(p);
+        Host.Seconds(0.5f);
+        Assert.True(p == null);
+        Assert.Equal(nodes.Nodes[left].transform.position, toad.transform.position);
+        // a projectile that hits nothing ends after its lifetime
+        head.transform.position = new Vector3(0, -50, 0);
+        GameObject miss = (GameObject)Object.Instantiate(shot, Vector3.zero, Quaternion.identity);
+        Host.Seconds(1.4f);
+        Assert.Equal(14f, miss.transform.position.y, 0);
+        Host.Seconds(0.2f);
+        Assert.True(miss == null);
+        // dead: its node is free again, once
+        int open = nodes.OpenNodes.Count;
+        anim.Play("Death");
+        Host.Frames(3);
+        Assert.Equal(open + 1, nodes.OpenNodes.Count);
+        Assert.Contains(nodes.Nodes[left], nodes.OpenNodes);
+    }
 }
