@@ -417,4 +417,76 @@ public class CreatureTests
         Assert.Equal(open + 1, nodes.OpenNodes.Count);
         Assert.Contains(nodes.Nodes[left], nodes.OpenNodes);
     }
+
+
+    [Fact]
+    public void SalamanderSleepsUntilTheBossIsActivatedThenCirclesAndAttacks()
+    {
+        LevelManager level = null;
+        SalamanderAnimation sal = null;
+        Animator fire = null;
+        Host.Build(() =>
+        {
+            level = Scenes.Make("LevelManager").With<LevelManager>();
+            GameObject go = Scenes.Make("Salamander", "Enemy");
+            go.With<Animator>();
+            sal = go.With<SalamanderAnimation>();
+            GameObject f = Scenes.Make("Fireball", "Enemy", go);
+            fire = f.With<Animator>();
+            f.With<Fireball>();
+        });
+        Animator anim = sal.GetComponent<Animator>();
+        Host.Seconds(9.85f);
+        Assert.False(anim.GetBool("Idle"));
+        Host.Seconds(0.1f);
+        Assert.True(anim.GetBool("Idle")); // its idle every 10 s while asleep
+        Assert.Equal(0f, sal.transform.eulerAngles.z);
+        level.bossActivated = true;
+        Host.Frame();
+        Assert.True(anim.GetBool("Activating"));
+        Host.Seconds(1.5f);
+        Assert.False(anim.GetBool("Activating"));
+        Assert.Equal(SalamanderAnimation.SalamanderStates.Walking, sal.myState);
+        Host.Frame();
+        Assert.True(anim.GetBool("Walking"));
+        float z = sal.transform.eulerAngles.z;
+        Host.Seconds(1);
+        Assert.Equal((z + 90) % 360, sal.transform.eulerAngles.z, 1);
+        // attacks 10 s after waking up, then every 7 to 10 s
+        int attacks = 0;
+        for (int i = 0; i < 30 * 50; i++)
+        {
+            Host.Frame();
+            if (anim.GetBool("Attacking")) attacks++;
+        }
+        Assert.InRange(attacks, 3, 4);
+        // the attack animation's events: it stands still while attacking, and the fireball follows it
+        sal.CheckIfAttacking(1);
+        z = sal.transform.eulerAngles.z;
+        Host.Frames(10);
+        Assert.Equal(z, sal.transform.eulerAngles.z);
+        Assert.True(fire.GetBool("Attacking"));
+        sal.CheckIfAttacking(0);
+        Host.Frame();
+        Assert.False(fire.GetBool("Attacking"));
+        Assert.NotEqual(z, sal.transform.eulerAngles.z);
+        sal.ChangeDeactivateBool(1);
+        Assert.True(anim.GetBool("Deactivate"));
+        sal.ChangeDeactivateBool(0);
+        Assert.False(anim.GetBool("Deactivate"));
+        // boss deactivated: back to sleep
+        level.bossActivated = false;
+        Host.Frame();
+        Assert.True(anim.GetBool("Deactivate"));
+        Assert.Equal(SalamanderAnimation.SalamanderStates.Asleep, sal.myState);
+        z = sal.transform.eulerAngles.z;
+        Host.Seconds(1);
+        Assert.Equal(z, sal.transform.eulerAngles.z);
+        // level complete: everything off
+        level.bossActivated = true;
+        level.levelComplete = true;
+        Host.Frame();
+        Assert.True(anim.GetBool("Level Complete"));
+        foreach (string b in new[] { "Idle", "Activating", "Deactivate", "Walking", "Attacking" }) Assert.False(anim.GetBool(b));
+    }
 }

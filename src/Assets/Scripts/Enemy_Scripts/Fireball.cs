@@ -10,7 +10,7 @@ public class Fireball : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         //take the attacking state from the salamander
-        timeToLaunch = GetComponent<SalamanderAnimation>().isAttacking;
+        timeToLaunch = GetComponentInParent<SalamanderAnimation>().isAttacking;
 
         //get the animator component
         fireAnim = GetComponent<Animator>();
@@ -22,6 +22,7 @@ public class Fireball : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         //pass the attacking state to the animator
+        timeToLaunch = GetComponentInParent<SalamanderAnimation>().isAttacking;
         fireAnim.SetBool("Attacking", timeToLaunch);
     }
 }
