@@ -489,4 +489,68 @@ public class CreatureTests
         Assert.True(anim.GetBool("Level Complete"));
         foreach (string b in new[] { "Idle", "Activating", "Deactivate", "Walking", "Attacking" }) Assert.False(anim.GetBool(b));
     }
+
+
+    [Fact]
+    public void PuffinsGatherRoundAWaypointByCountAndGoHomeOnTheManagersTimers()
+    {
+        var wps = new List<GameObject>();
+        GameObject prefab = Host.Prefab("Puffin", go =>
+        {
+            go.tag = "Enemy";
+            go.With<Enemy>();
+            go.With<Animator>();
+            go.With<PuffinAnimation>(p => { p.movementSpeed = 8; p.rotationSpeed = 1; p.radiusOfWaypoint = 2; p.angleDiffPerSec = 90; });
+            go.With<EnemyMovement>(m => { m.minMovementSpeed = m.maxMovementSpeed = 1; m.minTimer = m.maxTimer = 1; m.minDirLength = m.maxDirLength = 2; m.rotationSpeed = 1; });
+        });
+        Host.Build(() =>
+        {
+            Scenes.Analytics();
+            Circle("EnemyBounds", "Untagged", 0, 0, 60, false);
+            Circle("Knot Collider", "Middle", 0, 0, 2, false).layer = 12;
+            Scenes.Make("Head", "Head").At(0, -50);
+            for (int i = 0; i < 4; i++) wps.Add(Scenes.Make("Waypoint" + i).At(20 + 20 * (i % 2), 20 * (i / 2)));
+            Scenes.Make("PuffinManager").With<PuffinManager>(m => { m.puffinWayPoints = wps; m.gatherTime = 3; m.disperseTime = 3; });
+            Scenes.Make("EnemyPrefabManager").With<EnemyPrefabManager>(m => m.puffinPrefab = prefab);
+            Scenes.Make("EnemyManager").With<EnemyManager>(m => { m.enemyTypes = new[] { "Puffin" }; m.howManyofeach = new[] { 3 }; });
+        });
+        Host.Frames(2);
+        var puffins = new List<PuffinAnimation>();
+        foreach (GameObject go in GameObject.FindGameObjectsWithTag("Enemy")) puffins.Add(go.GetComponent<PuffinAnimation>());
+        Assert.Equal(3, puffins.Count);
+        var homes = new List<GameObject>();
+        foreach (PuffinAnimation p in puffins) homes.Add(wps.Find(w => Vector3.Distance(w.transform.position, p.transform.position) < 0.1f));
+        Assert.Equal(3, new HashSet<GameObject>(homes).Count);
+        Assert.DoesNotContain(null, homes);
+        // dispersed for 3 s, then all are told to gather; one is eaten on the way
+        Host.Seconds(3);
+        foreach (PuffinAnimation p in puffins) Assert.Equal(PuffinAnimation.State2.Gathering, p.myState);
+        PuffinAnimation eaten = puffins[0];
+        puffins.RemoveAt(0);
+        eaten.GetComponent<Animator>().Play("Death");
+        PuffinManager.instance.RemovePuffin(eaten.GetComponent<Enemy>().getName());
+        // the other two gather at 0 and 180 degrees round one waypoint; the 3 s count only once all have arrived
+        Host.Seconds(3.2f);
+        Vector3 a = puffins[0].transform.position, b = puffins[1].transform.position;
+        Vector3 mid = (a + b) / 2;
+        Assert.Contains(wps, w => w.transform.position == mid);
+        Assert.Equal(new Vector3(4, 0, 0), a.x > b.x ? a - b : b - a);
+        foreach (PuffinAnimation p in puffins) Assert.Equal(PuffinAnimation.State2.Gathered, p.myState);
+        Host.Seconds(3);
+        foreach (PuffinAnimation p in puffins) Assert.NotEqual(PuffinAnimation.State2.Gathered, p.myState);
+        Host.Seconds(3);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal(PuffinAnimation.State2.Random, puffins[i].myState);
+            Assert.True(puffins[i].GetComponent<EnemyMovement>().enabled);
+            Assert.True(Vector3.Distance(homes[i + 1].transform.position, puffins[i].transform.position) < 3);
+        }
+        // the eaten one's home is given back when it goes
+        EnemyManager.RemoveEnemy(eaten.GetComponent<Enemy>().getName());
+        Host.Frame();
+        Vector3 unused;
+        var free = new HashSet<GameObject> { PuffinManager.instance.GetHomeWayPoint(out unused), PuffinManager.instance.GetHomeWayPoint(out unused) };
+        Assert.Contains(homes[0], free);
+        Assert.Contains(wps.Find(w => !homes.Contains(w)), free);
+    }
 }
