@@ -553,4 +553,82 @@ public class CreatureTests
         Assert.Contains(homes[0], free);
         Assert.Contains(wps.Find(w => !homes.Contains(w)), free);
     }
+
+
+    [Fact]
+    public void OttersTakeSpawnPointsMoveJumpOrDiveAndFreeThemWhenTheyDie()
+    {
+        OtterSpawnManager spawns = null;
+        SnakeMovement snake = null;
+        GameObject hole = null;
+        Animator[] o = new Animator[3];
+        Host.Build(() =>
+        {
+            Circle("EnemyBounds", "Ignore", 0, 0, 40, false).layer = 2;
+            Circle("Knot Collider", "Keep Out", 0, 0, 3, false);
+            Scenes.Camera();
+            snake = Scenes.Snake();
+            var p = Points(6, -8.2f, -8);
+            for (int i = 0; i < 6; i++) p[i].transform.position = new Vector3(-8.2f + 1.2f * i, -8, 0);
+            spawns = Scenes.Make("OtterSpawnManager").With<OtterSpawnManager>(m =>
+            {
+                m.spawnPoints = new List<GameObject>();
+                m.spawnPoint1 = p[0]; m.spawnPoint2 = p[1]; m.spawnPoint3 = p[2]; m.spawnPoint4 = p[3]; m.spawnPoint5 = p[4]; m.spawnPoint6 = p[5];
+            });
+            hole = Circle("Water Hole", "Water Hole", 0, 100, 2);
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject go = Circle("Otter" + i, "Enemy", 0, 0, 0.5f);
+                go.layer = 2;
+                o[i] = go.With<Animator>();
+                go.With<SpriteRenderer>();
+            }
+            o[0].gameObject.With<NewOtterAnimation>();
+            o[1].gameObject.With<OtterAnimation>(a => { a.iceHoles = new List<GameObject>(); a.jumpPoint1 = a.jumpPoint2 = a.jumpPoint3 = a.jumpPoint4 = hole; });
+            o[2].gameObject.With<OtterAnimationMk3>();
+        });
+        Host.Frame();
+        Assert.Equal(3, spawns.spawnPoints.Count);
+        foreach (Animator a in o) Assert.Equal(-8, a.transform.position.y, 0);
+        Vector3 start = o[0].transform.position;
+        CircleCollider2D c0 = o[0].GetComponent<CircleCollider2D>(), c2 = o[2].GetComponent<CircleCollider2D>();
+        // NewOtter sees the snake ahead: turns away, takes off, flies 15 once in the air
+        Host.Seconds(1.5f);
+        Assert.True(o[0].GetBool("StartJumping"));
+        Assert.False(c0.enabled);
+        o[0].Play("NewOtter_InAir");
+        Host.Seconds(2);
+        Assert.False(o[0].GetBool("StartJumping"));
+        Assert.True(c0.enabled);
+        Assert.True(Vector3.Distance(start, o[0].transform.position) >= 15);
+        // OtterAnimation flees the head into the water hole, submerges, emerges once it is 10 away
+        hole.transform.position = o[1].transform.position + new Vector3(0, -4, 0);
+        snake.head.transform.position = o[1].transform.position + new Vector3(2.5f, 0, 0);
+        Host.Seconds(1);
+        Assert.True(o[1].GetBool("Submerged"));
+        snake.head.transform.position = new Vector3(0, 20, 0);
+        Host.Frames(3);
+        Assert.True(o[1].GetBool("Idle"));
+        // Mk3 walks as its animator says, jumps 15 with its colliders off
+        o[2].Play("Otter_Walking");
+        Vector3 a2 = o[2].transform.position;
+        Host.Frame();
+        Assert.Equal(1.8f * Host.FrameTime, Vector3.Distance(a2, o[2].transform.position), 3);
+        Assert.Equal(Vector2.Distance(o[2].transform.position, snake.head.transform.position), o[2].GetFloat("HeadProximity"), 3);
+        o[2].Play("Otter_TakingOff");
+        a2 = o[2].transform.position;
+        Host.Seconds(2);
+        Assert.True(o[2].GetBool("FacingJumpDestination"));
+        o[2].Play("Otter_Jumping");
+        Host.Seconds(2);
+        Assert.False(c2.enabled);
+        Assert.Equal(0f, o[2].GetFloat("SunProximity"), 3);
+        Assert.Equal(15f, Vector2.Distance(a2, o[2].transform.position), 2);
+        o[2].Play("Otter_Landing");
+        Host.Frame();
+        Assert.True(c2.enabled);
+        foreach (Animator a in o) a.Play("Death");
+        Host.Frames(3);
+        Assert.Equal(6, spawns.spawnPoints.Count);
+    }
 }
