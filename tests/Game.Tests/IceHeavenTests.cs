@@ -109,4 +109,99 @@ public class IceHeavenTests
         Host.Seconds(1);
         Assert.Equal(stop, walrus.transform.position);
     }
+
+    // Heaven's and Ice's bounds (only their radius is read) and a firefly landed on the ground.
+    static Animator Firefly(float x, float y, bool tutorial = false)
+    {
+        Obj("EnemyBounds").With<CircleCollider2D>(c => { c.radius = 30; c.enabled = false; });
+        GameObject fly = Obj("Firefly", x: x, y: y);
+        Animator anim = fly.With<Animator>();
+        fly.With<SpriteRenderer>();
+        fly.With<CircleCollider2D>(c => c.isTrigger = true);
+        fly.With<FireflyAnimationNew>(f => f.isTutorial = tutorial);
+        Host.State<FireflyMovementNew>(anim, "Firefly_Walking");
+        Host.State<FireflyBursting>(anim, "Firefly_Flying");
+        anim.Play("Firefly_Walking");
+        return anim;
+    }
+
+    [Fact]
+    public void FireflyTakesOffWhenTheHeadStaysNearBurstsAtTheSunAndBouncesOffSegmentsAndBounds()
+    {
+        SnakeMovement snake = null;
+        GameObject fly = null;
+        Animator anim = null;
+        Scenes.Level("Heaven", () =>
+        {
+            snake = Snake();
+            Obj("Sun");
+            anim = Firefly(100, 100);
+            fly = anim.gameObject;
+        });
+        Host.Frames(1);
+        Vector3 p = fly.transform.position;
+        // Heaven places it off the middle of the screen
+        Assert.True(Mathf.Max(Mathf.Abs(p.x), Mathf.Abs(p.y)) >= 7 && Mathf.Abs(p.x) < 20 && Mathf.Abs(p.y) < 23, "at " + p);
+        // the head near it for 3 s (its collider off: no bounce): it takes off
+        snake.head.GetComponent<Collider2D>().enabled = false;
+        snake.head.transform.position = p;
+        Host.Seconds(2.9f);
+        Assert.False(anim.GetBool("TakingOff"));
+        Host.Seconds(0.2f);
+        Assert.True(anim.GetBool("TakingOff"));
+        Assert.False(anim.GetBool("Landing"));
+        // taking off: it turns to the Sun and shakes in place
+        anim.Play("Firefly_TakingOff");
+        p = fly.transform.position;
+        Host.Seconds(1);
+        Vector3 q = fly.transform.position;
+        Assert.True(q != p && (q - p).magnitude < 2, "shook to " + q);
+        Assert.InRange(Vector3.Angle(fly.transform.up, -q), 0, 20);
+        // flying: to the Sun, and near it, it lands
+        anim.Play("Firefly_Flying");
+        Host.Frames(1);
+        Assert.Equal(4, fly.GetComponent<SpriteRenderer>().sortingOrder);
+        Assert.False(anim.GetBool("Landing"));
+        Host.Seconds(3.5f);
+        Assert.True(anim.GetBool("Landing"));
+        Assert.False(anim.GetBool("TakingOff"));
+        Assert.Equal(Vector3.zero, fly.transform.position);
+        // walking, it bounces off a segment, then back from the bounds
+        anim.Play("Firefly_Walking");
+        fly.transform.position = new Vector3(20, 20, 0);
+        Obj("Segment", "Segment", x: 20, y: 20).With<CircleCollider2D>(c => c.isTrigger = true);
+        Host.Frames(2);
+        q = fly.transform.position;
+        Assert.True(q.x > 20 && q.y > 20, "bounced to " + q);
+        Host.Seconds(3);
+        Vector3 r = fly.transform.position;
+        Assert.True(r.magnitude < 30.1f && r.x < q.x && r.y < q.y, "turned back at " + r);
+    }
+
+    [Fact]
+    public void FireflyInTheTutorialStaysWhereItIsPutAndInIceTakesOffFromFurther()
+    {
+        Animator anim = null;
+        Scenes.Level("Tutorial", () =>
+        {
+            Snake();
+            // the tutorial's RabbitManager after two kills (its Start, not run here, would register it)
+            RabbitManager.instance = Obj("RabbitManager").With<RabbitManager>(r => { r.enabled = false; r.rabbitsKilled = 2; });
+            anim = Firefly(3, 4, true);
+        });
+        Host.Seconds(1);
+        Transform t = anim.transform;
+        Assert.Equal(new Vector3(3, 4, 0), t.position);
+        Assert.Equal(new Vector3(1.1f, 1.1f, 1), t.localScale);
+        Assert.NotEqual(0f, t.eulerAngles.z);
+
+        SnakeMovement snake = null;
+        Scenes.Level("Ice", () => { snake = Snake(); anim = Firefly(10, 10); });
+        for (int i = 0; i < 155; i++)
+        {
+            snake.head.transform.position = anim.transform.position + new Vector3(6, 0, 0);
+            Host.Frames(1);
+        }
+        Assert.True(anim.GetBool("TakingOff"));
+    }
 }
