@@ -204,4 +204,62 @@ public class IceHeavenTests
         }
         Assert.True(anim.GetBool("TakingOff"));
     }
+
+    [Fact]
+    public void CrowsTakeHomeWaypointsAttackTheMiddleSegmentGoHomeAndGiveBackTheirWaypoint()
+    {
+        SnakeMovement snake = null;
+        CrowManager crows = null;
+        GameObject[] crow = new GameObject[2];
+        Scenes.Level("Heaven", () =>
+        {
+            snake = Snake();
+            Obj("EnemyBounds").With<CircleCollider2D>(c => { c.radius = 30; c.enabled = false; });
+            crows = Obj("CrowManager").With<CrowManager>(m => m.waypoints = new List<GameObject> { Obj("W0", x: 10, y: 10), Obj("W1", x: -10, y: 10), Obj("W2", x: 10, y: -10) });
+            for (int i = 0; i < 2; i++)
+            {
+                crow[i] = Obj("Crow " + i, "Enemy");
+                crow[i].With<Animator>();
+                crow[i].With<CircleCollider2D>(c => c.isTrigger = true);
+                crow[i].With<EnemyMovement>(e => { e.minMovementSpeed = 2; e.minTimer = 1; e.minDirLength = 1; e.maxDirLength = 2; e.rotationSpeed = 1; });
+                crow[i].With<CrowAnimation>(c => { c.movementSpeed = 4; c.rotationSpeed = 1; });
+            }
+        });
+        // each crow starts at a waypoint of its own, taken from the manager's list
+        Assert.Single(crows.waypoints);
+        Vector3[] home = { crow[0].transform.position, crow[1].transform.position };
+        var spots = new HashSet<Vector3> { home[0], home[1], crows.waypoints[0].transform.position };
+        spots.UnionWith(new[] { new Vector3(10, 10), new Vector3(-10, 10), new Vector3(10, -10) });
+        Assert.Equal(3, spots.Count);
+        Host.Seconds(1);
+        Assert.NotEqual(home[0], crow[0].transform.position);
+
+        // attack: at the middle segment, until called off
+        Vector3 target = snake.segment4.transform.position;
+        float before = Vector3.Distance(crow[0].transform.position, target);
+        crows.CallAttack();
+        Host.Seconds(1);
+        Assert.Equal(before - 6, Vector3.Distance(crow[0].transform.position, target), 1);
+        Assert.True(crow[0].GetComponent<Animator>().GetBool("Attacking"));
+        Assert.False(crow[0].GetComponent<EnemyMovement>().enabled);
+        crows.CallDisengage();
+        Host.Seconds(8);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.False(crow[i].GetComponent<Animator>().GetBool("Attacking"));
+            Assert.True(crow[i].GetComponent<EnemyMovement>().enabled);
+        }
+        // attacking again, touching the snake sends it home by itself
+        crows.CallAttack();
+        Host.Seconds(2);
+        Assert.False(crow[0].GetComponent<Animator>().GetBool("Attacking"));
+        Assert.False(crow[0].GetComponent<EnemyMovement>().enabled);
+        Host.Seconds(6);
+        Assert.True(crow[0].GetComponent<EnemyMovement>().enabled);
+        // a destroyed crow gives its waypoint back
+        Object.Destroy(crow[0]);
+        Host.Frames(1);
+        Assert.Equal(2, crows.waypoints.Count);
+        Assert.Equal(home[0], crows.waypoints[1].transform.position);
+    }
 }
