@@ -262,4 +262,73 @@ public class IceHeavenTests
         Assert.Equal(2, crows.waypoints.Count);
         Assert.Equal(home[0], crows.waypoints[1].transform.position);
     }
+
+    [Fact]
+    public void OwlsChargeBySideTheirLightningGoesOutwardThenTheyRechargeAndAnEatenOwlFreesItsPlace()
+    {
+        OwlRespawnManager spots = null;
+        Animator[] owl = new Animator[2];
+        Scenes.Level("Heaven", () =>
+        {
+            Snake();
+            Scenes.Audio();
+            spots = Obj("OwlRespawnManager").With<OwlRespawnManager>(m => m.positions = new List<Vector3> { new Vector3(-8, 5), new Vector3(8, 5) });
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject o = Obj("Owl " + i, "Enemy");
+                owl[i] = o.With<Animator>();
+                o.With<CircleCollider2D>();
+                o.With<Enemy>(e => { e.numSegments = 1; e.segmentSprite = Host.Prefab("Owl Segment", g => g.With<SpriteRenderer>()); });
+                o.With<OwlAnimation>();
+                Host.State<LightningActivation>(owl[i], "Owl_Attack");
+                foreach (string side in new[] { "Left", "Right" })
+                {
+                    GameObject cell = Obj("Owl_Lightning_" + side, parent: o);
+                    Host.State<LightningDeactivation>(cell.With<Animator>(), "Lightning");
+                    cell.With<LightningAnimation>(l => { l.isRight = side == "Right"; l.enabled = false; });
+                }
+            }
+        });
+        Host.Frames(1);
+        Assert.Equal(new Vector3(-8, 5), owl[0].transform.position);
+        Assert.Equal(new Vector3(8, 5), owl[1].transform.position);
+        Assert.Empty(spots.positions);
+        Assert.True(owl[0].GetBool("LeftSide"));
+        Assert.False(owl[1].GetBool("LeftSide"));
+        // the left owl charges after 5 s, the right one after 10 s
+        Host.Seconds(4.9f);
+        Assert.False(owl[0].GetBool("isCharging"));
+        Host.Seconds(0.2f);
+        Assert.True(owl[0].GetBool("isCharging") && owl[0].GetBool("isAttacking"));
+        Assert.False(owl[1].GetBool("isCharging"));
+        Host.Seconds(5);
+        Assert.True(owl[1].GetBool("isCharging") && owl[1].GetBool("isAttacking"));
+
+        // the attack places its cells beside it and sends them outward
+        owl[0].Play("Owl_Attack");
+        Transform left = owl[0].transform.GetChild(0), right = owl[0].transform.GetChild(1);
+        Assert.Equal(new Vector3(-9.25f, 5.25f, -0.1f), left.position);
+        Assert.Equal(new Vector3(-6.75f, 5.25f, -0.1f), right.position);
+        Assert.False(left.GetComponent<Animator>().GetBool("isWaiting"));
+        Host.Seconds(0.5f);
+        Assert.Equal(-15.25f, left.position.x, 3);
+        Assert.Equal(-0.75f, right.position.x, 3);
+        // the left cell's lightning ends: the owl de-charges, the cells wait, and it charges 10 s later
+        left.GetComponent<Animator>().Play("Lightning");
+        left.GetComponent<Animator>().Play("Lightning_Waiting");
+        Assert.True(owl[0].GetCurrentAnimatorStateInfo(0).IsName("Owl_Decharge"));
+        Assert.False(owl[0].GetBool("isCharging") || owl[0].GetBool("isAttacking"));
+        Assert.True(left.GetComponent<Animator>().GetBool("isWaiting") && right.GetComponent<Animator>().GetBool("isWaiting"));
+        Host.Seconds(9.9f);
+        Assert.Equal(-0.75f, right.position.x, 3);
+        Assert.False(owl[0].GetBool("isCharging"));
+        Host.Seconds(0.2f);
+        Assert.True(owl[0].GetBool("isCharging"));
+
+        // eaten, the owl frees its place
+        Obj("Consume", x: -8, y: 5).With<CircleCollider2D>(c => c.isTrigger = true).gameObject.With<ConsumeColliderScript>();
+        Host.Frames(1);
+        Assert.True(owl[0].GetCurrentAnimatorStateInfo(0).IsName("Death"));
+        Assert.Equal(new[] { new Vector3(-8, 5) }, spots.positions);
+    }
 }
