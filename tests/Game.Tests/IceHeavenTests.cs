@@ -331,4 +331,39 @@ public class IceHeavenTests
         Assert.True(owl[0].GetCurrentAnimatorStateInfo(0).IsName("Death"));
         Assert.Equal(new[] { new Vector3(-8, 5) }, spots.positions);
     }
+
+    [Fact]
+    public void WolvesTakeTheirPlaceAndChargeAfter5sOnTheLeftOr10sOnTheRightAndAgain10sAfterInvokeMe()
+    {
+        WolfRespawnManager spots = null;
+        Animator[] wolf = new Animator[2];
+        Scenes.Level("Ice", () =>
+        {
+            spots = Obj("WolfRespawnManager").With<WolfRespawnManager>(m => m.positions = new List<Vector3> { new Vector3(9, -4), new Vector3(-9, -4) });
+            for (int i = 0; i < 2; i++)
+            {
+                wolf[i] = Obj("Wolf " + i, "Enemy").With<Animator>();
+                wolf[i].gameObject.With<WolfAnimation>();
+            }
+        });
+        Host.Frames(1);
+        Assert.Equal(new Vector3(9, -4), wolf[0].transform.position);
+        Assert.Equal(new Vector3(-9, -4), wolf[1].transform.position);
+        Assert.Empty(spots.positions);
+        Host.Seconds(4.9f);
+        Assert.False(wolf[1].GetBool("isCharging"));
+        Host.Seconds(0.2f);
+        Assert.True(wolf[1].GetBool("isCharging") && wolf[1].GetBool("isAttacking"));
+        Host.Seconds(4.8f);
+        Assert.False(wolf[0].GetBool("isCharging"));
+        Host.Seconds(0.2f);
+        Assert.True(wolf[0].GetBool("isCharging") && wolf[0].GetBool("isAttacking"));
+        // de-charged, InvokeMe has it charge again 10 s later
+        wolf[0].SetBool("isCharging", false);
+        wolf[0].GetComponent<WolfAnimation>().InvokeMe();
+        Host.Seconds(9.9f);
+        Assert.False(wolf[0].GetBool("isCharging"));
+        Host.Seconds(0.2f);
+        Assert.True(wolf[0].GetBool("isCharging"));
+    }
 }
