@@ -366,4 +366,86 @@ public class IceHeavenTests
         Host.Seconds(0.2f);
         Assert.True(wolf[0].GetBool("isCharging"));
     }
+
+    [Fact]
+    public void WhaleMovesEvery3sUntilTheBossWakesThenActivatesFacingAwayAttacksAndLungesAtTheHead()
+    {
+        SnakeMovement snake = null;
+        Animator whale = null;
+        Scenes.Level("Ice", () =>
+        {
+            Scenes.Make("LevelManager").With<LevelManager>();
+            snake = Snake();
+            GameObject w = Obj("Whale", x: 6, y: 0);
+            whale = w.With<Animator>();
+            w.With<SpriteRenderer>();
+            w.With<WhaleAnimation>();
+            Host.State<WhaleMovingTransition>(whale, "Whale_Moving");
+            Host.State<WhaleActivationTransition>(whale, "Whale_Activation");
+            Host.State<WhaleLunge>(whale, "Whale_Attack");
+            Host.State<WhaleAttackTransition>(whale, "Whale_Attack");
+            Host.State<WhaleLayerChange>(whale, "Whale_Dive");
+            Host.State<DestroyWhale>(whale, "Whale_Death");
+            whale.Play("Whale_Idle");
+        });
+        Transform t = whale.transform;
+        Host.Frames(1);
+        Assert.Equal(6f, whale.GetFloat("DistanceToSnake"), 3);
+        Host.Seconds(2.9f);
+        Assert.False(whale.GetBool("Moving"));
+        Host.Seconds(0.2f);
+        Assert.True(whale.GetBool("Moving"));
+        // moving turns it by 90 to 270 degrees; done, it moves again 3 s later
+        float z = t.eulerAngles.z;
+        whale.Play("Whale_Moving");
+        Assert.InRange(Mathf.Repeat(t.eulerAngles.z - z, 360), 90, 270);
+        whale.Play("Whale_Idle");
+        Assert.False(whale.GetBool("Moving"));
+        Host.Seconds(2.9f);
+        Assert.False(whale.GetBool("Moving"));
+        Host.Seconds(0.2f);
+        Assert.True(whale.GetBool("Moving"));
+
+        // the boss awake: it activates facing away from the head (30 degrees off), on the Bat layer meanwhile
+        LevelManager.instance.bossActivated = true;
+        snake.head.transform.position = new Vector3(0, 4);
+        Host.Frames(1);
+        Assert.True(whale.GetBool("Activate"));
+        whale.Play("Whale_Activation");
+        Assert.Equal(30f, Mathf.Abs(Mathf.DeltaAngle(t.eulerAngles.z, 270)), 2);
+        SpriteRenderer sr = whale.GetComponent<SpriteRenderer>();
+        Assert.Equal("Bat", sr.sortingLayerName);
+        whale.Play("Whale_Idle");
+        Assert.False(whale.GetBool("Activate"));
+        Assert.Equal("Whale", sr.sortingLayerName);
+        // then it attacks 3 s later, lunges 3 s into the attack and turns towards the head
+        Host.Seconds(2.9f);
+        Assert.False(whale.GetBool("Attacking"));
+        Host.Seconds(0.2f);
+        Assert.True(whale.GetBool("Attacking"));
+        whale.Play("Whale_Attack");
+        float off = Vector3.Angle(t.up, snake.head.transform.position - t.position);
+        Host.Seconds(2.9f);
+        Assert.False(whale.GetBool("Lunge"));
+        Assert.True(Vector3.Angle(t.up, snake.head.transform.position - t.position) < off - 20);
+        Host.Seconds(0.2f);
+        Assert.True(whale.GetBool("Lunge"));
+        whale.Play("Whale_Idle");
+        Assert.False(whale.GetBool("Lunge"));
+        // the boss asleep again: no more attacking
+        LevelManager.instance.bossActivated = false;
+        LevelManager.instance.levelComplete = true;
+        Host.Frames(1);
+        Assert.False(whale.GetBool("Attacking"));
+        Assert.True(whale.GetBool("LevelComplete"));
+        // diving: on the Ground layer, in front; and dying removes it
+        whale.Play("Whale_Dive");
+        Assert.Equal("Ground", sr.sortingLayerName);
+        Assert.Equal(4, sr.sortingOrder);
+        whale.Play("Whale_Death");
+        Assert.Equal("Whale", sr.sortingLayerName);
+        whale.Play("Whale_Gone");
+        Host.Frames(1);
+        Assert.True(whale == null);
+    }
 }
