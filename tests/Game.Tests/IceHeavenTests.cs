@@ -448,4 +448,87 @@ public class IceHeavenTests
         Host.Frames(1);
         Assert.True(whale == null);
     }
+
+    [Fact]
+    public void ThunderbirdWakesWithTheBossItsWingsAttackInTurnAndItSleepsWhenBothWingsDeactivate()
+    {
+        Animator bird = null, circle = null;
+        WingAnimation[] wing = new WingAnimation[2];
+        Scenes.Level("Heaven", () =>
+        {
+            Scenes.Make("LevelManager").With<LevelManager>();
+            Snake();
+            GameObject b = Obj("Thunderbird");
+            bird = b.With<Animator>();
+            GameObject[] w = { Obj("Left", "Left Wing", b), Obj("Right", "Right Wing", b) };
+            for (int i = 0; i < 2; i++)
+            {
+                w[i].With<Animator>();
+                w[i].With<SpriteRenderer>();
+                wing[i] = w[i].With<WingAnimation>(a => { a.leftWing = w[0]; a.rightWing = w[1]; });
+            }
+            b.With<ThunderBirdAnimation>(a => { a.myLeftWing = w[0]; a.myRightWing = w[1]; });
+            circle = Obj("Circle", parent: b).With<Animator>();
+            circle.gameObject.With<ThunderBirdCircleAnimation>();
+            Host.State<DestroyThunderbird>(bird, "Death");
+        });
+        Animator left = wing[0].GetComponent<Animator>(), right = wing[1].GetComponent<Animator>();
+        // stationary, the wings idle every 10 s
+        Host.Seconds(10.1f);
+        Assert.True(left.GetBool("Idle"));
+        left.Play("Idle");
+        Host.Frames(1);
+        Assert.False(left.GetBool("Idle"));
+        Assert.Equal("Stationary", wing[0].wingState);
+        Assert.False(bird.GetBool("Activating"));
+        // the boss awake: activating, then activated
+        LevelManager.instance.bossActivated = true;
+        Host.Seconds(0.4f);
+        Assert.True(left.GetBool("Activating"));
+        Assert.False(bird.GetBool("Activating"));
+        Host.Seconds(0.2f);
+        Assert.True(bird.GetBool("Activating"));
+        foreach (Animator a in new[] { bird, left, right }) a.Play("Activating");
+        Host.Frames(2);
+        Assert.True(bird.GetBool("Activated") && left.GetBool("Activated") && right.GetBool("Activated"));
+        Assert.False(bird.GetBool("Activating") || left.GetBool("Activating"));
+        // the left wing's timer: the bird readies its left attack at 5, the wing attacks at 0
+        Host.Seconds(4.1f);
+        Assert.True(bird.GetBool("Left Attack"));
+        Assert.Equal("Activated", wing[0].wingState);
+        Host.Seconds(5);
+        Assert.Equal("Attacking", wing[0].wingState);
+        Assert.True(left.GetBool("Attacking"));
+        Assert.Equal("Activated", wing[1].wingState);
+        // its retracting animation events
+        wing[0].IAmRetracting(1);
+        bird.GetComponent<ThunderBirdAnimation>().LeftRetract(1);
+        Host.Frames(1);
+        Assert.False(left.GetBool("Attacking") || bird.GetBool("Left Attack"));
+        wing[0].IAmRetracting(0);
+        Host.Frames(1);
+        Assert.Equal("Activated", wing[0].wingState);
+        // then the right wing's turn, 9 s on
+        Host.Seconds(9);
+        Assert.Equal("Attacking", wing[1].wingState);
+        Assert.Equal("Activated", wing[0].wingState);
+        wing[1].IAmRetracting(1);
+        Host.Frames(1);
+        wing[1].IAmRetracting(0);
+        // the boss asleep: both wings deactivate, then the bird
+        LevelManager.instance.bossActivated = false;
+        Host.Frames(2);
+        Assert.True(left.GetBool("Deactivating") && right.GetBool("Deactivating"));
+        Assert.True(bird.GetBool("Deactivating"));
+        Assert.False(bird.GetBool("Activated"));
+        bird.GetComponent<ThunderBirdAnimation>().IAmStationary(1);
+        Assert.False(bird.GetBool("Deactivating"));
+        LevelManager.instance.levelComplete = true;
+        Host.Frames(1);
+        Assert.True(bird.GetBool("LevelComplete") && left.GetBool("LevelComplete") && circle.GetBool("LevelComplete"));
+        bird.Play("Death");
+        bird.Play("Gone");
+        Host.Frames(1);
+        Assert.True(bird == null);
+    }
 }
