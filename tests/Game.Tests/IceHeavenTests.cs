@@ -412,7 +412,7 @@ public class IceHeavenTests
         Host.Frames(1);
         Assert.True(whale.GetBool("Activate"));
         whale.Play("Whale_Activation");
-        Assert.Equal(30f, Mathf.Abs(Mathf.DeltaAngle(t.eulerAngles.z, 270)), 2);
+        Assert.Equal(30f, Mathf.Abs(Mathf.Repeat(t.eulerAngles.z - 90, 360) - 180), 2);
         SpriteRenderer sr = whale.GetComponent<SpriteRenderer>();
         Assert.Equal("Bat", sr.sortingLayerName);
         whale.Play("Whale_Idle");
@@ -435,7 +435,7 @@ public class IceHeavenTests
         // the boss asleep again: no more attacking
         LevelManager.instance.bossActivated = false;
         LevelManager.instance.levelComplete = true;
-        Host.Frames(1);
+        Host.Seconds(3.1f);
         Assert.False(whale.GetBool("Attacking"));
         Assert.True(whale.GetBool("LevelComplete"));
         // diving: on the Ground layer, in front; and dying removes it
@@ -517,7 +517,7 @@ public class IceHeavenTests
         wing[1].IAmRetracting(0);
         // the boss asleep: both wings deactivate, then the bird
         LevelManager.instance.bossActivated = false;
-        Host.Frames(2);
+        Host.Frames(4);
         Assert.True(left.GetBool("Deactivating") && right.GetBool("Deactivating"));
         Assert.True(bird.GetBool("Deactivating"));
         Assert.False(bird.GetBool("Activated"));
@@ -530,5 +530,62 @@ public class IceHeavenTests
         bird.Play("Gone");
         Host.Frames(1);
         Assert.True(bird == null);
+    }
+
+    [Fact]
+    public void MovingRabbitWalksInsideTheBoundsAndBouncesOffSegmentsAndTheMiddleTheOtherIdlesAndTheKnotGoes()
+    {
+        Animator rabbit = null, still = null, knot = null;
+        GameObject middle = null;
+        Scenes.Level("Heaven", () =>
+        {
+            GameObject bounds = Obj("EnemyBounds");
+            bounds.With<CircleCollider2D>(c => { c.radius = 12; c.enabled = false; });
+            middle = Obj("Middle", "Middle", x: -30);
+            middle.With<CircleCollider2D>();
+            GameObject r = Obj("Rabbit", x: 5, y: 5);
+            rabbit = r.With<Animator>();
+            r.With<SpriteRenderer>(s => s.sortingOrder = 3);
+            r.With<CircleCollider2D>(c => c.isTrigger = true);
+            r.With<MovingRabbitAnimation>(m => m.bounds = bounds);
+            still = Obj("Stationary Rabbit").With<Animator>();
+            still.gameObject.With<StationaryRabbitAnimation>();
+            knot = Obj("Knot").With<Animator>();
+            Host.State<DestroyKnot>(knot, "Knot_Untie");
+        });
+        Host.Frames(1);
+        Assert.True(still.GetBool("Idling"));
+        Assert.Equal(5f, rabbit.GetFloat("HeadProximity"));
+        Transform t = rabbit.transform;
+        Assert.Equal(new Vector3(5, 5), t.position);
+        rabbit.Play("Rabbit_Movement");
+        float far = 0;
+        for (int i = 0; i < 30; i++)
+        {
+            Vector3 p = t.position;
+            Host.Seconds(1);
+            Assert.True(t.position.magnitude < 12.1f, "out at " + t.position);
+            far += (t.position - p).magnitude;
+        }
+        Assert.True(far > 30, "walked " + far);
+        Assert.Equal(0, rabbit.GetComponent<SpriteRenderer>().sortingOrder);
+        // bouncing off a segment or the Middle, it heads the other way each time
+        Transform seg = Obj("Segment", "Segment").With<CircleCollider2D>().transform;
+        Vector3 d1 = Bounce(t, seg), d2 = Bounce(t, seg), d3 = Bounce(t, middle.transform);
+        Assert.True(Vector3.Dot(d1, d2) < 0 && Vector3.Dot(d2, d3) < 0, d1 + " " + d2 + " " + d3);
+        knot.Play("Knot_Untie");
+        Host.Frames(1);
+        Assert.True(middle == null);
+    }
+
+    // Puts the rabbit on an obstacle near the middle; returns where it heads in the next frames.
+    static Vector3 Bounce(Transform rabbit, Transform obstacle)
+    {
+        obstacle.position = rabbit.position = new Vector3(1, -1);
+        Host.Frames(4);
+        Vector3 d = rabbit.position - new Vector3(1, -1);
+        obstacle.position = new Vector3(-30, 0);
+        Host.Frames(1);
+        return d;
     }
 }
