@@ -163,7 +163,9 @@ namespace UnityEngine
             this.width = width; this.height = height; pixels = new Color[width * height];
         }
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
+        // ARGB32 keeps 8 bits a channel: values are clamped to 0..1 and rounded to 1/255.
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = new Color(Byte(color.r), Byte(color.g), Byte(color.b), Byte(color.a)); }
+        static float Byte(float v) { return (float)Math.Round(Mathf.Clamp01(v) * 255) / 255; }
         public void Apply() { }
     }
 

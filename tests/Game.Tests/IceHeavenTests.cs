@@ -588,4 +588,47 @@ public class IceHeavenTests
         Host.Frames(1);
         return d;
     }
+
+    [Fact]
+    public void HeavenStarsFadeOutSwapToTheNextSpriteAndFadeBackIn()
+    {
+        SpriteRenderer sky = null;
+        Sprite[] stars = { new Sprite("Stars 1"), new Sprite("Stars 2"), new Sprite("Stars 3") };
+        Scenes.Level("Heaven", () => sky = Obj("Stars").With<SpriteRenderer>(s => s.gameObject.With<HeavenStarsAnimation>(h => { h.starPiece1 = stars[0]; h.starPiece2 = stars[1]; h.starPiece3 = stars[2]; })));
+        Host.Frames(1);
+        int i = System.Array.IndexOf(stars, sky.sprite);
+        Assert.True(i >= 0);
+        Host.Seconds(6.9f);
+        Assert.Equal(1f, sky.color.a);
+        // after 7 s it fades out (1.25 s), then shows the next sprite and fades in (2.5 s)
+        Host.Seconds(1.3f);
+        Assert.True(sky.color.a < 0.02f, "alpha " + sky.color.a);
+        Assert.Equal(stars[i], sky.sprite);
+        Host.Frames(5);
+        Assert.Equal(stars[(i + 1) % 3], sky.sprite);
+        Host.Seconds(2.6f);
+        Assert.True(sky.color.a > 0.98f, "alpha " + sky.color.a);
+        Host.Seconds(11);
+        Assert.Equal(stars[(i + 2) % 3], sky.sprite);
+    }
+
+    [Fact]
+    public void GradientRevealsItsBaseTextureOutwardFromTheOriginIntoTheSprite()
+    {
+        // a plain coloured base texture (read the same at every pixel)
+        Texture2D image = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+        Color c = new Color(0.2f, 0.4f, 0.6f, 1);
+        image.SetPixel(0, 0, c);
+        SpriteRenderer sr = null;
+        Scenes.Level("Heaven", () => sr = Obj("Gradient").With<SpriteRenderer>(s => s.gameObject.With<Gradient>(g => g.baseTexture = image)));
+        Host.Frames(1);
+        Texture2D shown = sr.sprite.texture;
+        Assert.NotSame(image, shown);
+        Assert.True(shown.GetPixel(0, 0).a < 0.2f && shown.GetPixel(100, 0).a == 0);
+        // 0.5 units a second: at 0.2 s the first 80 pixels are shown, the edge fades in, beyond is clear
+        Host.Frames(9);
+        Assert.Equal(c, sr.sprite.texture.GetPixel(50, 50));
+        Assert.InRange(sr.sprite.texture.GetPixel(200, 0).a, 0.3f, 0.5f);
+        Assert.Equal(0f, sr.sprite.texture.GetPixel(300, 0).a);
+    }
 }
