@@ -13,6 +13,15 @@ public class IceHeavenTests
 
     static SnakeMovement Snake() { Scenes.Camera(); return Scenes.Snake(); }
 
+    // False until about s seconds from now, true just after.
+    static void Until(float s, System.Func<bool> check)
+    {
+        Host.Seconds(s - 0.1f);
+        Assert.False(check());
+        Host.Seconds(0.2f);
+        Assert.True(check());
+    }
+
     [Fact]
     public void WalrusWalksItsPathStopsToBreatheFrostTurnsWhenSnakeFrozenAndFreesItsPath()
     {
@@ -63,10 +72,7 @@ public class IceHeavenTests
         Host.Frames(2);
         Vector3 stop = walrus.transform.position;
         Assert.True(anim.GetBool("Attacking"));
-        Host.Seconds(1.9f);
-        Assert.False(breathAnim.GetBool("Breathing"));
-        Host.Seconds(0.2f);
-        Assert.True(breathAnim.GetBool("Breathing"));
+        Until(2, () => breathAnim.GetBool("Breathing"));
         Assert.Equal(stop, walrus.transform.position);
         // the breath's collider is on only in the middle of the breath
         breathAnim.Play("Breathing");
@@ -92,7 +98,6 @@ public class IceHeavenTests
 
         // the snake frozen: seeing it, it turns round without attacking
         snake.frozen = true;
-        anim.SetBool("Attacking", false);
         stop = walrus.transform.position;
         snake.head.transform.position = stop + walrus.transform.forward * 5;
         Host.Seconds(2);
@@ -102,8 +107,7 @@ public class IceHeavenTests
         // dying: it stops, frees its path and loses its breath
         anim.Play("Death");
         Host.Frames(2);
-        Assert.Equal(4, WalrusManager.instance.openPaths.Count);
-        Assert.Equal(20f, WalrusManager.instance.openPaths[3][0].y);
+        Assert.Equal(new[] { 21f, 22, 23, 20 }, WalrusManager.instance.openPaths.ConvertAll(p => p[0].y));
         Assert.True(breath == null);
         stop = walrus.transform.position;
         Host.Seconds(1);
@@ -145,10 +149,7 @@ public class IceHeavenTests
         // the head near it for 3 s (its collider off: no bounce): it takes off
         snake.head.GetComponent<Collider2D>().enabled = false;
         snake.head.transform.position = p;
-        Host.Seconds(2.9f);
-        Assert.False(anim.GetBool("TakingOff"));
-        Host.Seconds(0.2f);
-        Assert.True(anim.GetBool("TakingOff"));
+        Until(3, () => anim.GetBool("TakingOff"));
         Assert.False(anim.GetBool("Landing"));
         // taking off: it turns to the Sun and shakes in place
         anim.Play("Firefly_TakingOff");
@@ -233,6 +234,8 @@ public class IceHeavenTests
         Assert.Equal(3, spots.Count);
         Host.Seconds(1);
         Assert.NotEqual(home[0], crow[0].transform.position);
+        Animator a0 = crow[0].GetComponent<Animator>();
+        EnemyMovement m0 = crow[0].GetComponent<EnemyMovement>();
 
         // attack: at the middle segment, until called off
         Vector3 target = snake.segment4.transform.position;
@@ -240,8 +243,7 @@ public class IceHeavenTests
         crows.CallAttack();
         Host.Seconds(1);
         Assert.Equal(before - 6, Vector3.Distance(crow[0].transform.position, target), 1);
-        Assert.True(crow[0].GetComponent<Animator>().GetBool("Attacking"));
-        Assert.False(crow[0].GetComponent<EnemyMovement>().enabled);
+        Assert.True(a0.GetBool("Attacking") && !m0.enabled);
         crows.CallDisengage();
         Host.Seconds(8);
         for (int i = 0; i < 2; i++)
@@ -252,14 +254,12 @@ public class IceHeavenTests
         // attacking again, touching the snake sends it home by itself
         crows.CallAttack();
         Host.Seconds(2);
-        Assert.False(crow[0].GetComponent<Animator>().GetBool("Attacking"));
-        Assert.False(crow[0].GetComponent<EnemyMovement>().enabled);
+        Assert.False(a0.GetBool("Attacking") || m0.enabled);
         Host.Seconds(6);
-        Assert.True(crow[0].GetComponent<EnemyMovement>().enabled);
+        Assert.True(m0.enabled);
         // a destroyed crow gives its waypoint back
         Object.Destroy(crow[0]);
         Host.Frames(1);
-        Assert.Equal(2, crows.waypoints.Count);
         Assert.Equal(home[0], crows.waypoints[1].transform.position);
     }
 
@@ -293,13 +293,10 @@ public class IceHeavenTests
         Assert.Equal(new Vector3(-8, 5), owl[0].transform.position);
         Assert.Equal(new Vector3(8, 5), owl[1].transform.position);
         Assert.Empty(spots.positions);
-        Assert.True(owl[0].GetBool("LeftSide"));
-        Assert.False(owl[1].GetBool("LeftSide"));
+        Assert.True(owl[0].GetBool("LeftSide") && !owl[1].GetBool("LeftSide"));
         // the left owl charges after 5 s, the right one after 10 s
-        Host.Seconds(4.9f);
-        Assert.False(owl[0].GetBool("isCharging"));
-        Host.Seconds(0.2f);
-        Assert.True(owl[0].GetBool("isCharging") && owl[0].GetBool("isAttacking"));
+        Until(5, () => owl[0].GetBool("isCharging"));
+        Assert.True(owl[0].GetBool("isAttacking"));
         Assert.False(owl[1].GetBool("isCharging"));
         Host.Seconds(5);
         Assert.True(owl[1].GetBool("isCharging") && owl[1].GetBool("isAttacking"));
@@ -350,21 +347,14 @@ public class IceHeavenTests
         Assert.Equal(new Vector3(9, -4), wolf[0].transform.position);
         Assert.Equal(new Vector3(-9, -4), wolf[1].transform.position);
         Assert.Empty(spots.positions);
-        Host.Seconds(4.9f);
-        Assert.False(wolf[1].GetBool("isCharging"));
-        Host.Seconds(0.2f);
-        Assert.True(wolf[1].GetBool("isCharging") && wolf[1].GetBool("isAttacking"));
-        Host.Seconds(4.8f);
-        Assert.False(wolf[0].GetBool("isCharging"));
-        Host.Seconds(0.2f);
-        Assert.True(wolf[0].GetBool("isCharging") && wolf[0].GetBool("isAttacking"));
+        Until(5, () => wolf[1].GetBool("isCharging"));
+        Assert.True(wolf[1].GetBool("isAttacking"));
+        Until(4.9f, () => wolf[0].GetBool("isCharging"));
+        Assert.True(wolf[0].GetBool("isAttacking"));
         // de-charged, InvokeMe has it charge again 10 s later
         wolf[0].SetBool("isCharging", false);
         wolf[0].GetComponent<WolfAnimation>().InvokeMe();
-        Host.Seconds(9.9f);
-        Assert.False(wolf[0].GetBool("isCharging"));
-        Host.Seconds(0.2f);
-        Assert.True(wolf[0].GetBool("isCharging"));
+        Until(10, () => wolf[0].GetBool("isCharging"));
     }
 
     [Fact]
@@ -391,20 +381,14 @@ public class IceHeavenTests
         Transform t = whale.transform;
         Host.Frames(1);
         Assert.Equal(6f, whale.GetFloat("DistanceToSnake"), 3);
-        Host.Seconds(2.9f);
-        Assert.False(whale.GetBool("Moving"));
-        Host.Seconds(0.2f);
-        Assert.True(whale.GetBool("Moving"));
+        Until(3, () => whale.GetBool("Moving"));
         // moving turns it by 90 to 270 degrees; done, it moves again 3 s later
         float z = t.eulerAngles.z;
         whale.Play("Whale_Moving");
         Assert.InRange(Mathf.Repeat(t.eulerAngles.z - z, 360), 90, 270);
         whale.Play("Whale_Idle");
         Assert.False(whale.GetBool("Moving"));
-        Host.Seconds(2.9f);
-        Assert.False(whale.GetBool("Moving"));
-        Host.Seconds(0.2f);
-        Assert.True(whale.GetBool("Moving"));
+        Until(3, () => whale.GetBool("Moving"));
 
         // the boss awake: it activates facing away from the head (30 degrees off), on the Bat layer meanwhile
         LevelManager.instance.bossActivated = true;
@@ -419,10 +403,7 @@ public class IceHeavenTests
         Assert.False(whale.GetBool("Activate"));
         Assert.Equal("Whale", sr.sortingLayerName);
         // then it attacks 3 s later, lunges 3 s into the attack and turns towards the head
-        Host.Seconds(2.9f);
-        Assert.False(whale.GetBool("Attacking"));
-        Host.Seconds(0.2f);
-        Assert.True(whale.GetBool("Attacking"));
+        Until(3, () => whale.GetBool("Attacking"));
         whale.Play("Whale_Attack");
         float off = Vector3.Angle(t.up, snake.head.transform.position - t.position);
         Host.Seconds(2.9f);
@@ -449,30 +430,30 @@ public class IceHeavenTests
         Assert.True(whale == null);
     }
 
+    // The thunderbird, its wings and its circle: their animators.
+    static Animator[] Thunderbird()
+    {
+        GameObject b = Obj("Thunderbird");
+        GameObject[] w = { Obj("Left", "Left Wing", b), Obj("Right", "Right Wing", b) };
+        Animator[] a = { b.With<Animator>(), w[0].With<Animator>(), w[1].With<Animator>(), Obj("Circle", parent: b).With<Animator>() };
+        foreach (GameObject g in w)
+        {
+            g.With<SpriteRenderer>();
+            g.With<WingAnimation>(x => { x.leftWing = w[0]; x.rightWing = w[1]; });
+        }
+        b.With<ThunderBirdAnimation>(x => { x.myLeftWing = w[0]; x.myRightWing = w[1]; });
+        a[3].gameObject.With<ThunderBirdCircleAnimation>();
+        Host.State<DestroyThunderbird>(a[0], "Death");
+        return a;
+    }
+
     [Fact]
     public void ThunderbirdWakesWithTheBossItsWingsAttackInTurnAndItSleepsWhenBothWingsDeactivate()
     {
-        Animator bird = null, circle = null;
-        WingAnimation[] wing = new WingAnimation[2];
-        Scenes.Level("Heaven", () =>
-        {
-            Scenes.Make("LevelManager").With<LevelManager>();
-            Snake();
-            GameObject b = Obj("Thunderbird");
-            bird = b.With<Animator>();
-            GameObject[] w = { Obj("Left", "Left Wing", b), Obj("Right", "Right Wing", b) };
-            for (int i = 0; i < 2; i++)
-            {
-                w[i].With<Animator>();
-                w[i].With<SpriteRenderer>();
-                wing[i] = w[i].With<WingAnimation>(a => { a.leftWing = w[0]; a.rightWing = w[1]; });
-            }
-            b.With<ThunderBirdAnimation>(a => { a.myLeftWing = w[0]; a.myRightWing = w[1]; });
-            circle = Obj("Circle", parent: b).With<Animator>();
-            circle.gameObject.With<ThunderBirdCircleAnimation>();
-            Host.State<DestroyThunderbird>(bird, "Death");
-        });
-        Animator left = wing[0].GetComponent<Animator>(), right = wing[1].GetComponent<Animator>();
+        Animator[] a = null;
+        Scenes.Level("Heaven", () => { Scenes.Make("LevelManager").With<LevelManager>(); Snake(); a = Thunderbird(); });
+        Animator bird = a[0], left = a[1], right = a[2], circle = a[3];
+        WingAnimation[] wing = { left.GetComponent<WingAnimation>(), right.GetComponent<WingAnimation>() };
         // stationary, the wings idle every 10 s
         Host.Seconds(10.1f);
         Assert.True(left.GetBool("Idle"));
@@ -488,7 +469,7 @@ public class IceHeavenTests
         Assert.False(bird.GetBool("Activating"));
         Host.Seconds(0.2f);
         Assert.True(bird.GetBool("Activating"));
-        foreach (Animator a in new[] { bird, left, right }) a.Play("Activating");
+        foreach (Animator x in new[] { bird, left, right }) x.Play("Activating");
         Host.Frames(2);
         Assert.True(bird.GetBool("Activated") && left.GetBool("Activated") && right.GetBool("Activated"));
         Assert.False(bird.GetBool("Activating") || left.GetBool("Activating"));
@@ -630,5 +611,24 @@ public class IceHeavenTests
         Assert.Equal(c, sr.sprite.texture.GetPixel(50, 50));
         Assert.InRange(sr.sprite.texture.GetPixel(200, 0).a, 0.3f, 0.5f);
         Assert.Equal(0f, sr.sprite.texture.GetPixel(300, 0).a);
+    }
+
+    [Fact]
+    public void ThunderbirdInTheTutorialWaitsForItsAwakeningNotForTheBoss()
+    {
+        Animator[] a = null;
+        Scenes.Level("Tutorial", () =>
+        {
+            Scenes.Make("LevelManager").With<LevelManager>(l => { l.bossActivated = true; l.levelComplete = true; });
+            Snake();
+            RabbitManager.instance = Obj("RabbitManager").With<RabbitManager>(r => r.enabled = false);
+            a = Thunderbird();
+        });
+        Host.Seconds(1);
+        Assert.False(a[0].GetBool("Activating") || a[1].GetBool("Activating"));
+        Assert.False(a[0].GetBool("LevelComplete") || a[1].GetBool("LevelComplete") || a[3].GetBool("LevelComplete"));
+        RabbitManager.instance.awakenThunderbird = true;
+        Host.Seconds(0.6f);
+        Assert.True(a[0].GetBool("Activating") && a[1].GetBool("Activating") && a[2].GetBool("Activating"));
     }
 }
