@@ -54,7 +54,7 @@ public class iTween : MonoBehaviour
     void Update()
     {
         if (paused) return;
-        float step = duration <= 0 ? 1 : Mathf.Min(Time.deltaTime, duration - elapsed) / duration;
+        float step = duration <= 0 ? 1 : System.Math.Min(Time.deltaTime, duration - elapsed) / duration;
         elapsed += Time.deltaTime;
         transform.Rotate(amount * step);
         if (elapsed < duration) return;

@@ -139,8 +139,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Host.objects) if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;

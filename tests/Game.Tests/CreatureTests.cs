@@ -13,7 +13,7 @@ public class CreatureTests
         return go;
     }
 
-    static float Len(Vector3 v) { return new Vector2(v.x, v.y).magnitude; }
+    static float Len(Vector3 v) { return Vector2.Distance(v, new Vector2(0, 0)); }
 
     [Fact]
     public void GrubIsPlacedInTheRingAwayFromTheHeadAndWandersWithinTheBounds()
@@ -65,7 +65,7 @@ public class CreatureTests
         for (int i = 0; i < 1000; i++)
         {
             Host.Frame();
-            maxR = Mathf.Max(maxR, Len(grub.transform.position));
+            maxR = System.Math.Max(maxR, Len(grub.transform.position));
             travelled += Vector3.Distance(last, grub.transform.position);
             last = grub.transform.position;
         }
@@ -374,7 +374,7 @@ public class CreatureTests
         Host.Seconds(1);
         Assert.Equal(ToadAnimation.toadState.Idle, toad.curState);
         // the head in range: it turns to it, charges after its aim time, fires along its facing
-        Vector3 toHead = Quaternion.Euler(0, 0, 40) * -pos.normalized;
+        Vector3 toHead = Quaternion.AngleAxis(40, Vector3.forward) * -pos.normalized;
         head.transform.position = pos + toHead * 4;
         Host.Seconds(0.5f);
         Assert.Equal(ToadAnimation.toadState.Aim, toad.curState);

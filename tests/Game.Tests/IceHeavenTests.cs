@@ -12,6 +12,7 @@ public class IceHeavenTests
     }
 
     static SnakeMovement Snake() { Scenes.Camera(); return Scenes.Snake(); }
+    static float Wrap(float degrees) { return ((degrees % 360) + 360) % 360; }
 
     // False until about s seconds from now, true just after.
     static void Until(float s, System.Func<bool> check)
@@ -65,10 +66,10 @@ public class IceHeavenTests
         Host.Seconds(1);
         float dx = walrus.transform.position.x - start.x;
         Assert.Equal(0.03f * 60, Mathf.Abs(dx), 1);
-        Assert.Equal(Mathf.Sign(dx), walrus.transform.forward.x, 3);
+        Assert.Equal((float)System.Math.Sign(dx), walrus.transform.TransformDirection(Vector3.forward).x, 3);
 
         // the head ahead on its ray: it stops, and breathes frost 2 s later
-        snake.head.transform.position = walrus.transform.position + walrus.transform.forward * 5;
+        snake.head.transform.position = walrus.transform.position + walrus.transform.TransformDirection(Vector3.forward) * 5;
         Host.Frames(2);
         Vector3 stop = walrus.transform.position;
         Assert.True(anim.GetBool("Attacking"));
@@ -94,15 +95,15 @@ public class IceHeavenTests
         Host.Seconds(0.5f);
         Assert.Equal(stop, walrus.transform.position);
         Host.Seconds(1.5f);
-        Assert.Equal(-Mathf.Sign(dx), Mathf.Sign(walrus.transform.position.x - stop.x));
+        Assert.Equal(-(float)System.Math.Sign(dx), (float)System.Math.Sign(walrus.transform.position.x - stop.x));
 
         // the snake frozen: seeing it, it turns round without attacking
         snake.frozen = true;
         stop = walrus.transform.position;
-        snake.head.transform.position = stop + walrus.transform.forward * 5;
+        snake.head.transform.position = stop + walrus.transform.TransformDirection(Vector3.forward) * 5;
         Host.Seconds(2);
         Assert.False(anim.GetBool("Attacking"));
-        Assert.Equal(Mathf.Sign(dx), Mathf.Sign(walrus.transform.position.x - stop.x));
+        Assert.Equal((float)System.Math.Sign(dx), (float)System.Math.Sign(walrus.transform.position.x - stop.x));
 
         // dying: it stops, frees its path and loses its breath
         anim.Play("Death");
@@ -145,7 +146,7 @@ public class IceHeavenTests
         Host.Frames(1);
         Vector3 p = fly.transform.position;
         // Heaven places it off the middle of the screen
-        Assert.True(Mathf.Max(Mathf.Abs(p.x), Mathf.Abs(p.y)) >= 7 && Mathf.Abs(p.x) < 20 && Mathf.Abs(p.y) < 23, "at " + p);
+        Assert.True(System.Math.Max(Mathf.Abs(p.x), Mathf.Abs(p.y)) >= 7 && Mathf.Abs(p.x) < 20 && Mathf.Abs(p.y) < 23, "at " + p);
         // the head near it for 3 s (its collider off: no bounce): it takes off
         snake.head.GetComponent<Collider2D>().enabled = false;
         snake.head.transform.position = p;
@@ -385,7 +386,7 @@ public class IceHeavenTests
         // moving turns it by 90 to 270 degrees; done, it moves again 3 s later
         float z = t.eulerAngles.z;
         whale.Play("Whale_Moving");
-        Assert.InRange(Mathf.Repeat(t.eulerAngles.z - z, 360), 90, 270);
+        Assert.InRange(Wrap(t.eulerAngles.z - z), 90, 270);
         whale.Play("Whale_Idle");
         Assert.False(whale.GetBool("Moving"));
         Until(3, () => whale.GetBool("Moving"));
@@ -396,7 +397,7 @@ public class IceHeavenTests
         Host.Frames(1);
         Assert.True(whale.GetBool("Activate"));
         whale.Play("Whale_Activation");
-        Assert.Equal(30f, Mathf.Abs(Mathf.Repeat(t.eulerAngles.z - 90, 360) - 180), 2);
+        Assert.Equal(30f, Mathf.Abs(Wrap(t.eulerAngles.z - 90) - 180), 2);
         SpriteRenderer sr = whale.GetComponent<SpriteRenderer>();
         Assert.Equal("Bat", sr.sortingLayerName);
         whale.Play("Whale_Idle");

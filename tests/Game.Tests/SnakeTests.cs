@@ -441,7 +441,7 @@ public class SnakeTests
             Scenes.Camera();
             Scenes.Make("LevelManager").With<LevelManager>();
             GameObject white = Scenes.Make("White Screen");
-            white.With<Image>(i => { i.enabled = false; i.color = Color.clear; });
+            white.With<Image>(i => { i.enabled = false; i.color = new Color(0, 0, 0, 0); });
             Scenes.Make("TutorialUI").With<TutorialUI>(t => t.tapText = white);
             Scenes.Make("RabbitManager").With<RabbitManager>(r =>
             {
