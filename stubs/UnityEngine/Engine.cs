@@ -68,6 +68,7 @@ namespace UnityEngine
         public static bool fullScreen;
         public static Resolution[] resolutions { get; internal set; }
 
+        static Screen() { Reset(); }
         internal static void Reset() { width = 1920; height = 1080; fullScreen = true; resolutions = new Resolution[0]; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
