@@ -192,7 +192,7 @@ static class Program
             }
             Vector2 d = head.position - target.transform.position;
             Vector2 along = new Vector2(-d.y, d.x).normalized * turn, inward = -d.normalized;
-            Vector2 heading = consumed ? -inward : along + inward * Mathf.Clamp(d.magnitude - 1.55f, -2, 2);
+            Vector2 heading = consumed ? -inward : along + inward * Mathf.Clamp(d.magnitude - 1.55f, -2, 2); // once eaten, leave
             float now = head.eulerAngles.z, want = Mathf.Atan2(heading.y, heading.x) * Mathf.Rad2Deg;
             float a = (now + Mathf.Clamp(((want - now) % 360 + 540) % 360 - 180, -12, 12)) * Mathf.Deg2Rad; // a finger turns it gradually
             Host.PointerAt(head.position + new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 5, true);
