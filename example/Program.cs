@@ -176,10 +176,10 @@ static class Program
         // The player picks the grub with most room round it (no other grub within 6), then the one most nearly
         // ahead, and circles it: the pointer leads the head round a loop about as long as the snake.
         Transform head = snake.head.transform;
-        GameObject target = grubs.OrderByDescending(g => grubs.Where(o => o != g).Min(o => Mathf.Min(6, Vector2.Distance(o.transform.position, g.transform.position))))
+        GameObject target = grubs.OrderByDescending(g => grubs.Where(o => o != g).Min(o => Math.Min(6, Vector2.Distance(o.transform.position, g.transform.position))))
             .ThenBy(g => Vector3.Angle(head.right, g.transform.position - head.position)).First();
         Vector2 toGrub = target.transform.position - head.position;
-        float turn = Mathf.Sign(head.right.x * toGrub.y - head.right.y * toGrub.x); // 1: on the left, loop anticlockwise
+        float turn = Math.Sign(head.right.x * toGrub.y - head.right.y * toGrub.x); // 1: on the left, loop anticlockwise
         Say("the player steers round the grub at " + At(target.transform.position));
         int eaten = AnalyticsManager.instance.enemiesConsumed, steps = 0;
         bool consumed = false;
@@ -192,7 +192,7 @@ static class Program
             }
             Vector2 d = head.position - target.transform.position;
             Vector2 along = new Vector2(-d.y, d.x).normalized * turn, inward = -d.normalized;
-            Vector2 heading = consumed ? -inward : along + inward * Mathf.Clamp(d.magnitude - 1.55f, -2, 2); // once eaten, leave
+            Vector2 heading = consumed ? -inward : along + inward * Mathf.Clamp(Vector2.Distance(head.position, target.transform.position) - 1.55f, -2, 2); // once eaten, leave
             float now = head.eulerAngles.z, want = Mathf.Atan2(heading.y, heading.x) * Mathf.Rad2Deg;
             float a = (now + Mathf.Clamp(((want - now) % 360 + 540) % 360 - 180, -12, 12)) * Mathf.Deg2Rad; // a finger turns it gradually
             Host.PointerAt(head.position + new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 5, true);
