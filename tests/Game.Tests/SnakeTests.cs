@@ -8,7 +8,7 @@ public class SnakeTests
     public SnakeTests() { Scenes.Reset(); }
 
     [Fact]
-    public void SteeringTurnsTheHeadToThePointerAndTheBodyFollowsItsPath()
+    public void SteeringTurnsTheHeadToTheClampedPointerTheBodyFollowsAndTheFingerOnTheHeadStopsIt()
     {
         SnakeMovement snake = null;
         Scenes.Level("Underworld", () =>
@@ -17,17 +17,34 @@ public class SnakeTests
             Scenes.Make("LevelManager").With<LevelManager>();
             snake = Scenes.Snake();
         });
-        Host.PointerAt(new Vector3(5, 5, 0), true);
+        Host.Frames(5);
+        Assert.Equal(Vector3.zero, snake.head.transform.position); // nothing moves before the first tap
+        // a pointer far outside the view is clamped to its corner (17.8, 10)
+        Host.PointerAt(new Vector3(1000, 1000, 0), true);
         Host.Frames(2);
         Assert.True(FingerFollow.canMove);
-        Host.Frames(40);
+        Assert.InRange(snake.head.transform.eulerAngles.z, 28f, 31f);
+        Host.PointerAt(new Vector3(5, 5, 0), true);
+        List<float> headings = new List<float>();
+        for (int i = 0; i < 40; i++) { Host.Frames(1); headings.Add(snake.head.transform.eulerAngles.z); }
         Vector3 head = snake.head.transform.position;
         Assert.True(head.x > 1 && head.y > 1, "head moved toward the pointer: " + head);
         Assert.InRange(snake.head.transform.eulerAngles.z, 40f, 50f);
-        // segment 1 takes the heading the head had 11 steps earlier
-        Assert.Equal(45f, snake.segment1.transform.eulerAngles.z, 1);
+        // segment 1 takes the heading the head had 11 steps earlier; segment 5 still the start's
+        Assert.Equal(headings[headings.Count - 12], snake.segment1.transform.eulerAngles.z, 2);
         Assert.Equal(0f, snake.segment5.transform.eulerAngles.z, 1);
         Assert.Equal(9, snake.GetSnake().Count);
+        // the finger on the head stops it; the turn buttons turn the leader by the turn speed
+        Host.PointerAt(snake.head.transform.position, true);
+        Host.Frames(3);
+        head = snake.head.transform.position;
+        Host.Frames(5);
+        Assert.Equal(head, snake.head.transform.position);
+        float z = snake.leader.transform.eulerAngles.z;
+        snake.CheckInputRight();
+        Assert.Equal(z - 5.6f, snake.leader.transform.eulerAngles.z, 3);
+        snake.CheckInputLeft();
+        Assert.Equal(z + 5.6f, snake.leader.transform.eulerAngles.z, 3);
     }
 
     static readonly string[] Types = { "Grub", "Moth", "Bat", "Mouse", "Lizard", "Toad", "Puffin", "Otter", "Walrus", "Firefly", "Crow", "Owl" };
