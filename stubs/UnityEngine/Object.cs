@@ -90,7 +90,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component, new()
         {
             T c = new T();
-            if (c is Behaviour b) b.InitBehaviour();
             Attach(c);
             if (!isPrefab && activeInHierarchy) Host.Awaken(c);
             return c;
@@ -179,7 +178,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         internal bool awoken, started;
-        internal virtual void InitBehaviour() { }
         internal bool Live { get { return enabled && !destroyed && !dying && !gameObject.dying && gameObject.activeInHierarchy; } }
     }
 
