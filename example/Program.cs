@@ -165,7 +165,7 @@ static class Program
         Frame();
         Say("intro sequence gone: " + (intro == null) + "; music: " + AudioManager.instance.musicSource.clip.name + "; " + Prefs("Tutorial", "Underworld"));
 
-        Say("the level select opens Underworld");
+        Say("the level buttons are scene UI, not scripts: the example loads Underworld in Unity's place");
         Application.LoadLevel("Underworld");
         Frame();
         Frame();
@@ -191,8 +191,8 @@ static class Program
                 Say("the head met the tail at " + At(head.position) + " after " + (steps * Host.FrameTime).ToString("0.00") + " s: the loop closed on the grub, which plays Death");
             }
             Vector2 d = head.position - target.transform.position;
-            Vector2 along = new Vector2(-d.y, d.x).normalized * turn, inward = -d.normalized;
-            Vector2 heading = consumed ? -inward : along + inward * Mathf.Clamp(Vector2.Distance(head.position, target.transform.position) - 1.55f, -2, 2); // once eaten, leave
+            Vector2 along = new Vector2(-d.y, d.x).normalized * turn, inward = d.normalized * -1;
+            Vector2 heading = consumed ? inward * -1 : along + inward * Mathf.Clamp(Vector2.Distance(head.position, target.transform.position) - 1.55f, -2, 2); // once eaten, leave
             float now = head.eulerAngles.z, want = Mathf.Atan2(heading.y, heading.x) * Mathf.Rad2Deg;
             float a = (now + Mathf.Clamp(((want - now) % 360 + 540) % 360 - 180, -12, 12)) * Mathf.Deg2Rad; // a finger turns it gradually
             Host.PointerAt(head.position + new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 5, true);

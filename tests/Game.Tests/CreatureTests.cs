@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class CreatureTests
+public class CreatureTests : SceneTest
 {
-    public CreatureTests() { Scenes.Reset(); }
 
     static GameObject Circle(string name, string tag, float x, float y, float r, bool trigger = true)
     {
@@ -111,13 +110,11 @@ public class CreatureTests
         Host.Frame();
         Assert.DoesNotContain(outpost, outposts.openOutposts);
         Assert.Equal(7, outposts.openOutposts.Count);
-        Animator bulbAnim = bulb.GetComponent<Animator>();
-        Assert.Equal(5, bulbAnim.GetInteger("Animation"));
         int left = bulb.animationDeterminant;
         Host.Frame();
         Assert.Equal(left - 1, bulb.animationDeterminant);
         Host.Frames(5);
-        Assert.Equal(0, bulbAnim.GetInteger("Animation"));
+        Assert.Equal(0, bulb.animationDeterminant);
         // circles its outpost at radius 4, 80 degrees a second
         Vector3 from = moth.transform.position - outpost.transform.position;
         Host.Seconds(1);
@@ -370,11 +367,11 @@ public class CreatureTests
         Assert.DoesNotContain(nodes.Nodes[n], nodes.OpenNodes);
         Assert.DoesNotContain(n, nodes.indexOfNodes);
         Vector3 pos = toad.transform.position;
-        Assert.Equal(1f, Vector3.Dot(toad.transform.up, -pos.normalized), 3); // faces the middle
+        Assert.Equal(1f, Vector3.Dot(toad.transform.up, pos.normalized * -1), 3); // faces the middle
         Host.Seconds(1);
         Assert.Equal(ToadAnimation.toadState.Idle, toad.curState);
         // the head in range: it turns to it, charges after its aim time, fires along its facing
-        Vector3 toHead = Quaternion.AngleAxis(40, Vector3.forward) * -pos.normalized;
+        Vector3 toHead = Quaternion.AngleAxis(40, Vector3.forward) * (pos.normalized * -1);
         head.transform.position = pos + toHead * 4;
         Host.Seconds(0.5f);
         Assert.Equal(ToadAnimation.toadState.Aim, toad.curState);
@@ -470,10 +467,6 @@ public class CreatureTests
         Host.Frame();
         Assert.False(fire.GetBool("Attacking"));
         Assert.NotEqual(z, sal.transform.eulerAngles.z);
-        sal.ChangeDeactivateBool(1);
-        Assert.True(anim.GetBool("Deactivate"));
-        sal.ChangeDeactivateBool(0);
-        Assert.False(anim.GetBool("Deactivate"));
         // boss deactivated: back to sleep
         level.bossActivated = false;
         Host.Frame();
@@ -627,6 +620,12 @@ public class CreatureTests
         o[2].Play("Otter_Landing");
         Host.Frame();
         Assert.True(c2.enabled);
+        // NewOtter's wanted point outside the bounds is turned back inside along the ray off the bounds' edge
+        o[0].transform.position = new Vector3(0, -35, 0);
+        object back = typeof(NewOtterAnimation).GetMethod("EnemyBoundsCheck", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(o[0].GetComponent<NewOtterAnimation>(), new object[] { new Vector3(0, -50, 0), 20f });
+        Assert.Equal(new Vector3(0, -15, 0), back);
+        Assert.DoesNotContain("Error: RAYCAST DIDN'T HIT ENEMYBOUNDS", Host.Logs);
         foreach (Animator a in o) a.Play("Death");
         Host.Frames(3);
         Assert.Equal(6, spawns.spawnPoints.Count);

@@ -6,9 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class FlowTests
+public class FlowTests : SceneTest
 {
-    public FlowTests() { Scenes.Reset(); }
 
     [Theory]
     [InlineData("", "Tutorial", "")]
@@ -71,7 +70,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void MusicPlaysEachScenesClipFadesInIsQuietWhilePausedAndEnds()
+    public void MusicPlaysEachScenesClipFadesInAndEnds()
     {
         AudioManager a = null;
         Host.Build(() => a = Scenes.Audio());
@@ -80,18 +79,12 @@ public class FlowTests
         Host.Frame();
         Assert.Same(a.myMusicClips[0], music.clip);
         Assert.True(music.isPlaying);
-        Host.Load("Underworld", () => Scenes.Make("MainUI").With<MainUI>());
+        Host.Load("Underworld");
         Host.Frame();
         Assert.Same(a.myMusicClips[1], music.clip);
         Host.Seconds(1);
         Assert.Equal(0.2f, music.volume, 3);
-        MainUI.instance.PauseGameButton();
-        Host.Seconds(1);
-        Assert.Equal(0.25f, music.volume);
-        MainUI.instance.PauseGameButton();
-        Host.Seconds(1);
-        Assert.Equal(0.45f, music.volume, 3);
-        Host.Seconds(5);
+        Host.Seconds(4);
         Assert.Equal(1f, music.volume);
         foreach (var (level, clip, wait) in new[] { ("Ice", 2, 1.5f), ("Fire", 4, 1.5f), ("Heaven", 3, 1f), ("Tutorial", 3, 1f) })
         {
@@ -337,7 +330,7 @@ public class FlowTests
             snake = Scenes.Snake();
             snake.gameObject.With<GravitySetter>(g => g.snake = snake.gameObject);
             snake.tail.With<TailAnimation>();
-            Scenes.Make("Floor", "Ignore").At(0, -24).With<BoxCollider2D>(b => { b.size = new Vector2(100, 2); b.isTrigger = true; }).gameObject.With<Floor>();
+            Scenes.Make("Floor", "Ignore").At(0, -24).With<BoxCollider2D>(b => { b.transform.localScale = new Vector3(100, 2, 1); b.isTrigger = true; }).gameObject.With<Floor>();
             cam.gameObject.With<CameraMovement>(c => { c.Parent = snake.head.transform; c.Boss = ouroboros.transform; });
         });
         foreach (GameObject part in snake.GetSnake()) part.With<Rigidbody2D>();

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class IceHeavenTests
+public class IceHeavenTests : SceneTest
 {
-    public IceHeavenTests() { Scenes.Reset(); }
 
     static GameObject Obj(string name, string tag = "Untagged", GameObject parent = null, float x = 0, float y = 0)
     {
@@ -34,7 +33,7 @@ public class IceHeavenTests
             snake = Snake();
             GameObject m = Obj("WalrusManager");
             for (int i = 0; i < 4; i++)
-                m.With<iTweenPath>(p => { p.pathName = "WalrusPath" + i; p.nodes = new List<Vector3> { new Vector3(-30, 20 + i), new Vector3(30, 20 + i) }; });
+                m.With<iTweenPath>(p => { p.pathName = "WalrusPath" + i; p.nodes = new List<Vector3> { new Vector3(-30, 20 + i, 0), new Vector3(30, 20 + i, 0) }; });
             m.With<WalrusManager>();
             walrus = Obj("Walrus");
             walrus.layer = 8;
@@ -158,7 +157,7 @@ public class IceHeavenTests
         Host.Seconds(1);
         Vector3 q = fly.transform.position;
         Assert.True(q != p && (q - p).magnitude < 2, "shook to " + q);
-        Assert.InRange(Vector3.Angle(fly.transform.up, -q), 0, 20);
+        Assert.InRange(Vector3.Angle(fly.transform.up, Vector3.zero - q), 0, 20);
         // flying: to the Sun, and near it, it lands
         anim.Play("Firefly_Flying");
         Host.Frames(1);
@@ -231,7 +230,7 @@ public class IceHeavenTests
         Assert.Single(crows.waypoints);
         Vector3[] home = { crow[0].transform.position, crow[1].transform.position };
         var spots = new HashSet<Vector3> { home[0], home[1], crows.waypoints[0].transform.position };
-        spots.UnionWith(new[] { new Vector3(10, 10), new Vector3(-10, 10), new Vector3(10, -10) });
+        spots.UnionWith(new[] { new Vector3(10, 10, 0), new Vector3(-10, 10, 0), new Vector3(10, -10, 0) });
         Assert.Equal(3, spots.Count);
         Host.Seconds(1);
         Assert.NotEqual(home[0], crow[0].transform.position);
@@ -273,7 +272,7 @@ public class IceHeavenTests
         {
             Snake();
             Scenes.Audio();
-            spots = Obj("OwlRespawnManager").With<OwlRespawnManager>(m => m.positions = new List<Vector3> { new Vector3(-8, 5), new Vector3(8, 5) });
+            spots = Obj("OwlRespawnManager").With<OwlRespawnManager>(m => m.positions = new List<Vector3> { new Vector3(-8, 5, 0), new Vector3(8, 5, 0) });
             for (int i = 0; i < 2; i++)
             {
                 GameObject o = Obj("Owl " + i, "Enemy");
@@ -291,8 +290,8 @@ public class IceHeavenTests
             }
         });
         Host.Frames(1);
-        Assert.Equal(new Vector3(-8, 5), owl[0].transform.position);
-        Assert.Equal(new Vector3(8, 5), owl[1].transform.position);
+        Assert.Equal(new Vector3(-8, 5, 0), owl[0].transform.position);
+        Assert.Equal(new Vector3(8, 5, 0), owl[1].transform.position);
         Assert.Empty(spots.positions);
         Assert.True(owl[0].GetBool("LeftSide") && !owl[1].GetBool("LeftSide"));
         // the left owl charges after 5 s, the right one after 10 s
@@ -327,7 +326,7 @@ public class IceHeavenTests
         Obj("Consume", x: -8, y: 5).With<CircleCollider2D>(c => c.isTrigger = true).gameObject.With<ConsumeColliderScript>();
         Host.Frames(1);
         Assert.True(owl[0].GetCurrentAnimatorStateInfo(0).IsName("Death"));
-        Assert.Equal(new[] { new Vector3(-8, 5) }, spots.positions);
+        Assert.Equal(new[] { new Vector3(-8, 5, 0) }, spots.positions);
     }
 
     [Fact]
@@ -337,7 +336,7 @@ public class IceHeavenTests
         Animator[] wolf = new Animator[2];
         Scenes.Level("Ice", () =>
         {
-            spots = Obj("WolfRespawnManager").With<WolfRespawnManager>(m => m.positions = new List<Vector3> { new Vector3(9, -4), new Vector3(-9, -4) });
+            spots = Obj("WolfRespawnManager").With<WolfRespawnManager>(m => m.positions = new List<Vector3> { new Vector3(9, -4, 0), new Vector3(-9, -4, 0) });
             for (int i = 0; i < 2; i++)
             {
                 wolf[i] = Obj("Wolf " + i, "Enemy").With<Animator>();
@@ -345,8 +344,8 @@ public class IceHeavenTests
             }
         });
         Host.Frames(1);
-        Assert.Equal(new Vector3(9, -4), wolf[0].transform.position);
-        Assert.Equal(new Vector3(-9, -4), wolf[1].transform.position);
+        Assert.Equal(new Vector3(9, -4, 0), wolf[0].transform.position);
+        Assert.Equal(new Vector3(-9, -4, 0), wolf[1].transform.position);
         Assert.Empty(spots.positions);
         Until(5, () => wolf[1].GetBool("isCharging"));
         Assert.True(wolf[1].GetBool("isAttacking"));
@@ -393,7 +392,7 @@ public class IceHeavenTests
 
         // the boss awake: it activates facing away from the head (30 degrees off), on the Bat layer meanwhile
         LevelManager.instance.bossActivated = true;
-        snake.head.transform.position = new Vector3(0, 4);
+        snake.head.transform.position = new Vector3(0, 4, 0);
         Host.Frames(1);
         Assert.True(whale.GetBool("Activate"));
         whale.Play("Whale_Activation");
@@ -539,7 +538,7 @@ public class IceHeavenTests
         Assert.True(still.GetBool("Idling"));
         Assert.Equal(5f, rabbit.GetFloat("HeadProximity"));
         Transform t = rabbit.transform;
-        Assert.Equal(new Vector3(5, 5), t.position);
+        Assert.Equal(new Vector3(5, 5, 0), t.position);
         rabbit.Play("Rabbit_Movement");
         float far = 0;
         for (int i = 0; i < 30; i++)
@@ -563,10 +562,10 @@ public class IceHeavenTests
     // Puts the rabbit on an obstacle near the middle; returns where it heads in the next frames.
     static Vector3 Bounce(Transform rabbit, Transform obstacle)
     {
-        obstacle.position = rabbit.position = new Vector3(1, -1);
+        obstacle.position = rabbit.position = new Vector3(1, -1, 0);
         Host.Frames(4);
-        Vector3 d = rabbit.position - new Vector3(1, -1);
-        obstacle.position = new Vector3(-30, 0);
+        Vector3 d = rabbit.position - new Vector3(1, -1, 0);
+        obstacle.position = new Vector3(-30, 0, 0);
         Host.Frames(1);
         return d;
     }
@@ -604,14 +603,15 @@ public class IceHeavenTests
         SpriteRenderer sr = null;
         Scenes.Level("Heaven", () => sr = Obj("Gradient").With<SpriteRenderer>(s => s.gameObject.With<Gradient>(g => g.baseTexture = image)));
         Host.Frames(1);
-        Texture2D shown = sr.sprite.texture;
+        Texture2D shown = (Texture2D)typeof(Gradient).GetField("newTexture", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(sr.GetComponent<Gradient>());
         Assert.NotSame(image, shown);
+        Assert.NotNull(sr.sprite);
         Assert.True(shown.GetPixel(0, 0).a < 0.2f && shown.GetPixel(100, 0).a == 0);
         // 0.5 units a second: at 0.2 s the first 80 pixels are shown, the edge fades in, beyond is clear
         Host.Frames(9);
-        Assert.Equal(c, sr.sprite.texture.GetPixel(50, 50));
-        Assert.InRange(sr.sprite.texture.GetPixel(200, 0).a, 0.3f, 0.5f);
-        Assert.Equal(0f, sr.sprite.texture.GetPixel(300, 0).a);
+        Assert.Equal(c, shown.GetPixel(50, 50));
+        Assert.InRange(shown.GetPixel(200, 0).a, 0.3f, 0.5f);
+        Assert.Equal(0f, shown.GetPixel(300, 0).a);
     }
 
     [Fact]

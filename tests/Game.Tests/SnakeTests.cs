@@ -3,9 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class SnakeTests
+public class SnakeTests : SceneTest
 {
-    public SnakeTests() { Scenes.Reset(); }
 
     [Fact]
     public void SteeringTurnsTheHeadToTheClampedPointerTheBodyFollowsAndTheFingerOnTheHeadStopsIt()
@@ -311,7 +310,8 @@ public class SnakeTests
             enemies.howManyofeach = new[] { 2, 1, 1, 1 };
         });
         // Unity logs the exception of Instantiate(null) for the unknown type; nothing more spawns
-        Assert.IsType<System.ArgumentException>(Record.Exception(() => Host.Frames(1)));
+        Host.Frames(1);
+        Assert.Equal(1, Host.Logs.RemoveAll(l => l.StartsWith("ArgumentException: ")));
         Assert.Contains("type wasn't found", Host.Logs);
         GameObject[] spawned = GameObject.FindGameObjectsWithTag("Enemy");
         Assert.Equal(new[] { "Grub", "Grub", "Otter", "Mouse" }, System.Array.ConvertAll(spawned, g => g.name));
@@ -396,7 +396,8 @@ public class SnakeTests
 
         // owl lightning stuns the snake; the crows go for its middle segment
         GameObject bolt = Scenes.Make("Lightning", "Lightning").At(head.position.x + 0.5f, 0);
-        bolt.With<BoxCollider2D>(b => { b.isTrigger = true; b.size = new Vector2(1, 4); });
+        bolt.transform.localScale = new Vector3(1, 4, 1);
+        bolt.With<BoxCollider2D>(b => b.isTrigger = true);
         bolt.With<LightningAnimation>();
         Host.Frames(2);
         bolt.SetActive(false);
@@ -414,6 +415,18 @@ public class SnakeTests
         Assert.False(s.frozen || body[5].GetComponent<Animator>().GetBool("Stunned"));
         Assert.Equal(new Vector3(0, 8, 0), crow.transform.position);
         Assert.True(crow.GetComponent<EnemyMovement>().enabled);
+        // with no crow alive, CrowManager's attack and disengage throw; Unity logs them and the stun still ends after 3.5 s
+        UnityEngine.Object.Destroy(crow);
+        bolt.transform.position = head.position;
+        bolt.SetActive(true);
+        Host.Frames(2);
+        bolt.SetActive(false);
+        Assert.True(s.frozen && body[5].GetComponent<Animator>().GetBool("Stunned"));
+        Host.Seconds(3.4f);
+        Assert.True(s.frozen);
+        Host.Seconds(0.1f);
+        Assert.False(s.frozen || body[5].GetComponent<Animator>().GetBool("Stunned"));
+        Assert.Equal(2, Host.Logs.RemoveAll(l => l.StartsWith("NullReferenceException: ")));
     }
 
     static void Near(Vector2 expected, Vector2 actual)

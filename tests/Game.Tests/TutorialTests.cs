@@ -3,9 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // The tutorial level, the letter tracing and the collision test scripts.
-public class TutorialTests
+public class TutorialTests : SceneTest
 {
-    public TutorialTests() { Scenes.Reset(); }
 
     SnakeMovement snake;
     RabbitManager rabbits;

@@ -576,7 +576,7 @@ public class NewOtterAnimation : MonoBehaviour
             //the direction is from the wanted position back towards the otter, 
             //the disntace that the otter would cover if it did it came from that direciton 
             //and the layer mask is only the enemyboudns
-            RaycastHit2D hit = Physics2D.Raycast(pos, (transform.position - pos).normalized, lengthOfMovement, bounds.gameObject.layer);
+            RaycastHit2D hit = Physics2D.Raycast(pos, (transform.position - pos).normalized, lengthOfMovement, 1 << bounds.gameObject.layer);
 
             //if the colldier is null 
             if (hit.collider == null)
@@ -625,7 +625,7 @@ public class NewOtterAnimation : MonoBehaviour
         {
             //cast a ray from the otter towards the wanted position with the length of movement
             //final checking if the layermask is the bosscollider
-            RaycastHit2D hit = Physics2D.Raycast(transform.position, (pos - transform.position).normalized, lengthOfMovement, bossCollider.gameObject.layer);
+            RaycastHit2D hit = Physics2D.Raycast(transform.position, (pos - transform.position).normalized, lengthOfMovement, 1 << bossCollider.gameObject.layer);
 
             //if the otter collider isnt null (if it hit something)
             if (hit.collider != null)
@@ -651,7 +651,7 @@ public class NewOtterAnimation : MonoBehaviour
             float dist = Vector3.Distance(pos, transform.position);
 
             //raycast from the position of the otter towards teh wanted position with the layer mask of the bosscollier
-            RaycastHit2D hit = Physics2D.Raycast(transform.position, (pos - transform.position).normalized, dist, bossCollider.gameObject.layer);
+            RaycastHit2D hit = Physics2D.Raycast(transform.position, (pos - transform.position).normalized, dist, 1 << bossCollider.gameObject.layer);
 
             //return the vector3 
             return VectorBounceOffBoss(hit, pos, false, dist);
