@@ -4,7 +4,6 @@ using Xunit;
 
 public class CreatureTests : SceneTest
 {
-
     static GameObject Circle(string name, string tag, float x, float y, float r, bool trigger = true)
     {
         GameObject go = Scenes.Make(name, tag).At(x, y);

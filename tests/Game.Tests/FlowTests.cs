@@ -8,7 +8,6 @@ using Xunit;
 
 public class FlowTests : SceneTest
 {
-
     [Theory]
     [InlineData("", "Tutorial", "")]
     [InlineData("FirstUnlock", "StartMenu", "Complete")]

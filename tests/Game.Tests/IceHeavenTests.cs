@@ -4,7 +4,6 @@ using Xunit;
 
 public class IceHeavenTests : SceneTest
 {
-
     static GameObject Obj(string name, string tag = "Untagged", GameObject parent = null, float x = 0, float y = 0)
     {
         return Scenes.Make(name, tag, parent).At(x, y);

@@ -7,7 +7,6 @@ using Xunit;
 // PuffinAnimation.State2.Move and the start of LevelManager.WinReturnToMenu.
 public class MissingClassTests : SceneTest
 {
-
     static GameObject Segment() { return Host.Prefab("Segment", go => { go.With<SpriteRenderer>(); go.With<Animator>(); }); }
 
     // The trigger over an encircled loop (ConsumeScript builds it over the snake's loop).

@@ -5,7 +5,6 @@ using Xunit;
 
 public class SnakeTests : SceneTest
 {
-
     [Fact]
     public void SteeringTurnsTheHeadToTheClampedPointerTheBodyFollowsAndTheFingerOnTheHeadStopsIt()
     {

@@ -5,7 +5,6 @@ using Xunit;
 // The tutorial level, the letter tracing and the collision test scripts.
 public class TutorialTests : SceneTest
 {
-
     SnakeMovement snake;
     RabbitManager rabbits;
     TutorialUI ui;
