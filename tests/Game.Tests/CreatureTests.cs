@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -69,6 +70,11 @@ public class CreatureTests : SceneTest
         }
         Assert.True(travelled > 20, "travelled " + travelled);
         Assert.True(maxR < 8 + 0.15f, "left the bounds: " + maxR);
+        // outside the bounds, heading further out: it turns back once and comes in
+        grub.transform.position = new Vector3(0, 8.5f, 0);
+        typeof(EnemyMovement).GetField("newPos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(move, new Vector3(0, 12, 0));
+        Host.Seconds(0.5f);
+        Assert.True(Len(grub.transform.position) < 8, "stuck at " + grub.transform.position);
         // the head close by stops it
         head.transform.position = grub.transform.position + new Vector3(1, 0, 0);
         Host.Frame();
@@ -308,8 +314,12 @@ public class CreatureTests : SceneTest
         Assert.False(anim.GetBool("Walk"));
         Assert.True(anim.GetBool("Dissappear"));
         Vector3 hidden = lizard.transform.position;
-        // underground for 5 s at least, and while the snake is in sight; back up in 1.9 s, then walking
-        Host.Seconds(6);
+        // underground for 5 s at least, and while the snake is in sight; back up in 1.9 s, then walking;
+        // its periodic check keeps its target while the other enemies are far from it and from the target
+        Scenes.Make("Grub", "Enemy").At(-30, 0);
+        FieldInfo target = typeof(LizardAnimation).GetField("randNewTargetPoint", BindingFlags.NonPublic | BindingFlags.Instance);
+        object aim = target.GetValue(lizard);
+        for (int i = 0; i < 300; i++) { Host.Frame(); Assert.Equal(aim, target.GetValue(lizard)); }
         Assert.True(anim.GetBool("Dissappear"));
         Assert.Equal(hidden, lizard.transform.position);
         seg.transform.position = new Vector3(0, 100, 0);
@@ -322,6 +332,12 @@ public class CreatureTests : SceneTest
         hidden = lizard.transform.position;
         Host.Frames(10);
         Assert.Equal(1.5f * 10 * Host.FrameTime, Vector3.Distance(hidden, lizard.transform.position), 3);
+        // out of sight for 5 s, a glimpse shorter than half a second no longer sends it down
+        Host.Seconds(3.2f);
+        seg.transform.position = lizard.transform.position;
+        Host.Seconds(0.3f);
+        Assert.True(anim.GetBool("Walk"));
+        seg.transform.position = new Vector3(0, 100, 0);
         // dead: the point is free again, once
         anim.Play("Death");
         Host.Frames(5);
@@ -353,6 +369,7 @@ public class CreatureTests : SceneTest
             });
             GameObject go = Scenes.Make("Toad", "Enemy");
             go.With<Animator>();
+            Scenes.Make("Projectile Spawn", "Untagged", go).At(0.3f, 1);
             toad = go.With<ToadAnimation>(t =>
             {
                 t.ProjectilePrefab = shot; t.rangeEnter = 6; t.rangeExit = 8; t.rotationSpeed = 5; t.moveSpeed = 5;
@@ -378,9 +395,10 @@ public class CreatureTests : SceneTest
         Host.Seconds(0.56f);
         Assert.True(anim.GetBool("Charge"));
         Assert.Null(GameObject.Find("Toad Projectile"));
-        Host.Seconds(0.56f);
-        GameObject p = GameObject.Find("Toad Projectile");
-        Assert.NotNull(p);
+        GameObject p = null;
+        for (int i = 0; i < 28 && p == null; i++) { Host.Frame(); p = GameObject.Find("Toad Projectile"); }
+        Assert.Equal(toad.transform.GetChild(0).position, p.transform.position); // from its spawn point
+        Host.Frame();
         // it hops to its free left neighbour, freeing its node
         int left = (n + 5) % 6;
         Assert.Contains(nodes.Nodes[n], nodes.OpenNodes);
@@ -544,6 +562,30 @@ public class CreatureTests : SceneTest
         var free = new HashSet<GameObject> { PuffinManager.instance.GetHomeWayPoint(out unused), PuffinManager.instance.GetHomeWayPoint(out unused) };
         Assert.Contains(homes[0], free);
         Assert.Contains(wps.Find(w => !homes.Contains(w)), free);
+
+        // a knot off the origin in the way: it circles round the knot, not the origin, and leaves once it faces its gathering point, at any turn rate
+        PuffinAnimation puffin = null;
+        GameObject knot = null;
+        Scenes.Level("Ice", () =>
+        {
+            Circle("EnemyBounds", "Untagged", 0, 0, 60, false);
+            knot = Circle("Knot Collider", "Middle", 36, 10, 2, false);
+            knot.layer = 12;
+            Scenes.Make("PuffinManager").With<PuffinManager>(m => { m.puffinWayPoints = new List<GameObject> { Scenes.Make("Waypoint").At(28, 14) }; m.gatherTime = 5; m.disperseTime = 0.5f; });
+            puffin = ((GameObject)Object.Instantiate(prefab)).GetComponent<PuffinAnimation>();
+        });
+        PuffinManager.instance.GetReference(puffin);
+        puffin.GetComponent<EnemyMovement>().enabled = false;
+        puffin.angleDiffPerSec = 300; // 6 degrees a frame
+        Host.Frame();
+        Vector3 last = puffin.transform.position = new Vector3(42, 7, 0);
+        for (int i = 0; i < 500 && puffin.myState != PuffinAnimation.State2.Gathered; i++)
+        {
+            Host.Frame();
+            Assert.True(Vector3.Distance(last, puffin.transform.position) < 0.5f && Vector3.Distance(knot.transform.position, puffin.transform.position) > 2.5f, "at " + puffin.transform.position);
+            last = puffin.transform.position;
+        }
+        Assert.Equal(new Vector3(30, 14, 0), puffin.transform.position);
     }
 
 
@@ -593,7 +635,10 @@ public class CreatureTests : SceneTest
         Assert.False(o[0].GetBool("StartJumping"));
         Assert.True(c0.enabled);
         Assert.True(Vector3.Distance(start, o[0].transform.position) >= 15);
-        // OtterAnimation flees the head into the water hole, submerges, emerges once it is 10 away
+        // OtterAnimation, touched by a segment once, later flees the head into the water hole, submerges, emerges once it is 10 away
+        GameObject touch = Circle("Segment 9", "Segment", o[1].transform.position.x, o[1].transform.position.y, 0.5f);
+        Host.Frame();
+        Object.Destroy(touch);
         hole.transform.position = o[1].transform.position + new Vector3(0, -4, 0);
         snake.head.transform.position = o[1].transform.position + new Vector3(2.5f, 0, 0);
         Host.Seconds(1);

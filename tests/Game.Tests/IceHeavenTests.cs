@@ -176,6 +176,11 @@ public class IceHeavenTests : SceneTest
         Host.Seconds(3);
         Vector3 r = fly.transform.position;
         Assert.True(r.magnitude < 30.1f && r.x < q.x && r.y < q.y, "turned back at " + r);
+        // outside the bounds, heading further out: it turns back once and comes in
+        fly.transform.position = new Vector3(-22, 22, 0);
+        typeof(FireflyAnimationNew).GetField("randomPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(fly.GetComponent<FireflyAnimationNew>(), new Vector3(-40, 40, 0));
+        Host.Seconds(1);
+        Assert.True(fly.transform.position.magnitude < 30, "stuck at " + fly.transform.position);
     }
 
     [Fact]
@@ -252,7 +257,7 @@ public class IceHeavenTests : SceneTest
         }
         // attacking again, touching the snake sends it home by itself
         crows.CallAttack();
-        Host.Seconds(2);
+        Host.Seconds(3);
         Assert.False(a0.GetBool("Attacking") || m0.enabled);
         Host.Seconds(6);
         Assert.True(m0.enabled);

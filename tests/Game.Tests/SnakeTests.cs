@@ -316,6 +316,11 @@ public class SnakeTests : SceneTest
         Assert.Equal(new[] { "Grub", "Grub", "Otter", "Mouse" }, System.Array.ConvertAll(spawned, g => g.name));
         Assert.Equal(new[] { "Grub1", "Grub2", "New Otter3", "Mouse4" }, System.Array.ConvertAll(spawned, g => g.GetComponent<Enemy>().getName()));
         Assert.Equal(4, enemies.GetEnemyCount());
+        // the segment lookups take the otter's alias too; an unknown type has none
+        Assert.Equal(3, EnemyPrefabManager.getSegmentCount("New Otter"));
+        Assert.Same(prefabs["Otter"].GetComponent<Enemy>().segmentSprite, EnemyPrefabManager.getSprite("New Otter"));
+        Assert.Null(EnemyPrefabManager.getSprite("Dragon"));
+        Assert.Equal(0, EnemyPrefabManager.getSegmentCount("Dragon"));
         foreach (GameObject g in spawned)
         {
             Host.Frames(1);

@@ -11,7 +11,7 @@ public class EnemyManager : MonoBehaviour
 
     static Dictionary<string, GameObject> Enemies;
 
-    private int totalSubSegmentsRemoved;
+    private Dictionary<string, int> totalSubSegmentsRemoved;
 
     private int enemyCounter;
 
@@ -27,7 +27,7 @@ public class EnemyManager : MonoBehaviour
 
         Enemies = new Dictionary<string, GameObject>();
 
-        totalSubSegmentsRemoved = 0;
+        totalSubSegmentsRemoved = new Dictionary<string, int>();
 
         for (int i = 0; i < enemyTypes.Length; i++)
         {
@@ -131,11 +131,13 @@ public class EnemyManager : MonoBehaviour
                 {
                     if (subSegments > 1)
                     {
-                        totalSubSegmentsRemoved++;
-                        if (totalSubSegmentsRemoved == subSegments)
+                        int removed;
+                        totalSubSegmentsRemoved.TryGetValue(enemy.Key, out removed);
+                        totalSubSegmentsRemoved[enemy.Key] = ++removed;
+                        if (removed == subSegments)
                         {
                             AddEnemy(enemy.Value.name);
-                            totalSubSegmentsRemoved = 0;
+                            totalSubSegmentsRemoved[enemy.Key] = 0;
                         }
                     }
 

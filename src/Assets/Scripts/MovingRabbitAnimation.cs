@@ -76,9 +76,10 @@ public class MovingRabbitAnimation : MonoBehaviour
         if (distanceToCenter >= boundsCollider.radius)
         {
             counter++;
-            if (counter > 10) return true;
+            if (counter > 10) { counter = 0; return true; }
             return false;
         }
+        counter = 0;
         return true;
     }
 
@@ -87,7 +88,7 @@ public class MovingRabbitAnimation : MonoBehaviour
         Vector3 pos = this.transform.position;
         float distance = Mathf.Abs(((pos.x * pos.x) + (pos.y * pos.y)));
         float radius = boundsCollider.radius * boundsCollider.radius; //This works because the default radius is 1
-        if (distance >= radius)
+        if (distance >= radius && Vector3.Dot(randomPoint - pos, pos) > 0)
         {
             ReverseDirection();
         }

@@ -55,7 +55,7 @@ public class ToadAnimation : MonoBehaviour
         curState = toadState.Respawn; 
         Target = GameObject.FindGameObjectWithTag("Head");
         targetTransform = Target.transform;
-        ProjectileSpawn = this.gameObject.GetComponentInChildren<Transform>();
+        ProjectileSpawn = this.transform.GetChild(0);
         toadAnim = this.gameObject.GetComponent<Animator>();
         toadAnim.SetBool("Respawn", true);
         toadAnim.SetBool("Idle", false);

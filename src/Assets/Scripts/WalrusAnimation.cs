@@ -79,8 +79,8 @@ public class WalrusAnimation : MonoBehaviour
 
     void FixedUpdate()
     {
-        raycastOrigin = transform.position + (direction * raycastOriginDistance);
         direction = transform.TransformDirection(Vector3.forward);
+        raycastOrigin = transform.position + (direction * raycastOriginDistance);
         hit = Physics2D.Raycast(raycastOrigin, direction, raycastLength, layerMask);
         if (hit.collider != null && !stopped)
         {

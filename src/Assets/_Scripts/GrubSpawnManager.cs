@@ -66,7 +66,7 @@ public class GrubSpawnManager : MonoBehaviour
     //function to choose the proper position from the list
     public Vector3 choosePosition()
     {
-        int rand = UnityEngine.Random.Range(0, positions.Count - 1);
+        int rand = UnityEngine.Random.Range(0, positions.Count);
 
         Vector3 pos = positions[rand];
         positions.RemoveAt(rand);

@@ -232,7 +232,7 @@ public class PuffinManager : MonoBehaviour
     public float GetAngle()
     {
         //grabs the 360 degrees divided by the total amount of puffins and multiplied by the incremented placement counter
-        return 360 / puffinCounter * placementCounter++;
+        return 360f / puffinCounter * placementCounter++;
     }
 
     //remove a reference from the list in the more rare case that a puffin dies

@@ -38,7 +38,7 @@ public class CrowManager : MonoBehaviour
 
 	public GameObject GetHomeWayPoint()
 	{
-		int waypoint = Random.Range(0, waypoints.Count - 1);
+		int waypoint = Random.Range(0, waypoints.Count);
 
 		GameObject returnWayPoint = waypoints[waypoint];
 		waypoints.RemoveAt(waypoint);

@@ -175,7 +175,7 @@ public class NewOtterAnimation : MonoBehaviour
             }
 
             //if the otter is not dead or the otter isn't jumping 
-            if (myState != States.Dead || myState != States.jumping)
+            if (myState != States.Dead && myState != States.jumping)
             {
                 //handle the timers
                 TimerHandler();

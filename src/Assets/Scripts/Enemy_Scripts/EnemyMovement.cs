@@ -243,7 +243,7 @@ public class EnemyMovement : MonoBehaviour
         float rad = Edge.radius * Edge.radius;
 
         //if its moving ouside move  back inside :)
-        if (magnitude >= rad)
+        if (magnitude >= rad && Vector3.Dot(newPos - currentPosition, currentPosition) > 0)
         {
             ReverseDirection();
             CancelInvoke("ChangePosBool");

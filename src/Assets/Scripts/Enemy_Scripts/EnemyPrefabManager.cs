@@ -72,16 +72,16 @@ public class EnemyPrefabManager : MonoBehaviour
     //sprite from the  enemy obj attached to the prefab of the enemy being searched for
     public static GameObject getSprite(string type)
     {
-        GameObject thing;
-        prefabs.TryGetValue(type, out thing);
-        return thing.GetComponent<Enemy>().segmentSprite;
+        GameObject thing = getPrefab(type);
+        if (thing == null) return null;
+        return thing.GetComponentInChildren<Enemy>().segmentSprite;
     }
 
     //gets the segment count of each enemy
     public static int getSegmentCount(string type)
     {
-        GameObject thing;
-        prefabs.TryGetValue(type, out thing);
-        return thing.GetComponent<Enemy>().numSegments;
+        GameObject thing = getPrefab(type);
+        if (thing == null) return 0;
+        return thing.GetComponentInChildren<Enemy>().numSegments;
     }
 }

@@ -283,10 +283,10 @@ public class OtterAnimationMk3 : MonoBehaviour
         float otterRadius = Mathf.Abs(otterPosition.x * otterPosition.x + otterPosition.y * otterPosition.y);
         float boundsRadius = boundsCollider.radius * boundsCollider.radius;
 
-    ////This is also used when the vector from the otter to random point is GREATER THAN the BOUNDS DISTANCE, the otter should reverse (through a function reverse direction i.e, otherwise the otter will idle its way outside the map. (BUG : sometime otter's when jammed in the bound's wil spam reverse and thus keep flipping their orientation but move a bit within the bounds causing the "Correct Direction" function to be ignored.
+    ////This is also used when the vector from the otter to random point is GREATER THAN the BOUNDS DISTANCE, the otter should reverse (through a function reverse direction i.e, otherwise the otter will idle its way outside the map. It reverses only while the random point leads further out, so an otter jammed in the bounds does not keep flipping.
 
-        // if otter is outside bounds, reverse direction
-        if (otterRadius >= boundsRadius)
+        // if otter is outside bounds and heading further out, reverse direction
+        if (otterRadius >= boundsRadius && Vector3.Dot(randomPoint - otterPosition, otterPosition) > 0)
         {
             ReverseDirection();
         }

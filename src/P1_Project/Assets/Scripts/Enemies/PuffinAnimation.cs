@@ -350,7 +350,7 @@ public class PuffinAnimation : MonoBehaviour {
 				
 				angle += angleDiffPerSec * Time.deltaTime;
 				angle *= Mathf.Deg2Rad;
-				transform.position = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * dir.magnitude;
+				transform.position = knotCollider.transform.position + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * dir.magnitude;
 				angle *= Mathf.Rad2Deg;
 				angle += 90;
 				transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
@@ -362,7 +362,7 @@ public class PuffinAnimation : MonoBehaviour {
 				
 				angle -= angleDiffPerSec * Time.deltaTime;
 				angle *= Mathf.Deg2Rad;
-				transform.position = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * dir.magnitude;
+				transform.position = knotCollider.transform.position + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * dir.magnitude;
 				angle *= Mathf.Rad2Deg;
 				angle -= 90;
 				transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
@@ -392,9 +392,9 @@ public class PuffinAnimation : MonoBehaviour {
 		float playerAngle = Mathf.Atan2(normPlayerPos.y, normPlayerPos.x) * Mathf.Rad2Deg;
 		float cowAngle = Mathf.Atan2(transform.right.y, transform.right.x) * Mathf.Rad2Deg;
 		
-		float angleDiff = Mathf.Floor(Mathf.Abs(cowAngle - playerAngle));
+		float angleDiff = Mathf.Floor(180 - Mathf.Abs(180 - Mathf.Abs(cowAngle - playerAngle)));
 		
-		if(angleDiff == 0){
+		if(angleDiff <= angleDiffPerSec * Time.deltaTime){
 			return true;
 		}
 		
@@ -418,9 +418,9 @@ public class PuffinAnimation : MonoBehaviour {
 		float rX2 = Mathf.Cos((normAngle - 90) * Mathf.Deg2Rad) * (knotCollider.radius * speedUpValue);
 		float rY2 = Mathf.Sin((normAngle - 90) * Mathf.Deg2Rad) * (knotCollider.radius * speedUpValue);
 
-		Vector3 firstSpot = new Vector3(rX, rY, transform.position.z);
+		Vector3 firstSpot = knotCollider.transform.position + new Vector3(rX, rY, 0);
 		
-		Vector3 secondSpot = new Vector3(rX2, rY2, transform.position.z);
+		Vector3 secondSpot = knotCollider.transform.position + new Vector3(rX2, rY2, 0);
 		
 		float distOne = Vector3.Distance(firstSpot, targetPos);
 		float distTwo = Vector3.Distance(secondSpot, targetPos);

@@ -53,7 +53,7 @@ public class SalamanderAnimation : MonoBehaviour {
 	 * It commands the animator to idle for a certain time then idle again
 	 */
 	private void AsleepState(){
-		if(LevelManager.instance.bossActivated){
+		if(LevelManager.instance.bossActivated && !salamanderAnim.GetBool("Activating")){
 			int idleMinInt = 4;
 			int idleMaxInt = 8;
 			idleTimer = Random.Range (idleMinInt, idleMaxInt);

@@ -240,10 +240,12 @@ public class FireflyAnimationNew : MonoBehaviour {
         if (pointDist >= boundsCollider.radius) {
             counter++;
             if (counter > 10) {
+                counter = 0;
                 return true;
             }
             return false;
         }
+        counter = 0;
         return true;
     }
 
@@ -251,7 +253,7 @@ public class FireflyAnimationNew : MonoBehaviour {
         Vector3 position = transform.position;
         var dist = Mathf.Abs(position.x * position.x + position.y * position.y);
         var range = boundsCollider.radius * boundsCollider.radius;
-        if (dist >= range) {
+        if (dist >= range && Vector3.Dot(randomPoint - position, position) > 0) {
             ReverseDirection();
         }
     }

@@ -90,13 +90,13 @@ public class LizardAnimation : MonoBehaviour {
             enemies = GameObject.FindGameObjectsWithTag("Enemy");
             foreach (GameObject enemy in enemies) {
                 float distWithRandomTarget = Vector3.Distance(enemy.transform.position, randNewTargetPoint);
-                if (distWithRandomTarget > 3) {
+                if (distWithRandomTarget < 3 && enemy != gameObject) {
                     randNewTargetPoint.x *= -1;
                     randNewTargetPoint.y *= -1;
                 }
 
                 float distToCenter = Vector3.Distance(enemy.transform.position, transform.position);
-                if (distToCenter > 3) {
+                if (distToCenter < 3 && enemy != gameObject) {
                     randNewTargetPoint.x *= -1;
                     randNewTargetPoint.y *= -1;
                 }
@@ -300,6 +300,7 @@ public class LizardAnimation : MonoBehaviour {
             }
         }
         else {
+            waitTimeTillUncamo = waitTimeTillUncamo + Time.deltaTime;
             if (waitTimeTillUncamo >= amountOfTimerTillUncamo) {
                 snakeSeesMeTimer = 0;
             }
