@@ -17,10 +17,10 @@ public class NewCameraMovment : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        aspectRatio = Screen.width / Screen.height;
+        aspectRatio = (float)Screen.width / Screen.height;
         halfHeight = (maxYClamp - minYClamp) / 2;
 
-        maxXClamp *= Screen.width / Screen.height; //Screen.width / Screen.height = aspect ratio
+        maxXClamp *= (float)Screen.width / Screen.height; //Screen.width / Screen.height = aspect ratio
         minXClamp = -maxXClamp;
 
         Debug.Log("Max X " + maxXClamp);        // These arent used anywhere but show how we can work out

@@ -193,10 +193,12 @@ public class FlowTests : SceneTest
         Host.Frame();
         Assert.Equal(new Vector3(500, 0, 0), m.transform.position);
         Assert.False(m.isLoading);
+        Animator anim = m.GetComponent<Animator>();
+        Assert.False(anim.GetBool("Loading"));
         Application.LoadLevel("Underworld"); // a menu button
         Host.Frame();
         Assert.Equal(new Vector3(3, 4, 0), m.transform.position);
-        Assert.True(m.isLoading);
+        Assert.True(m.isLoading && anim.GetBool("Loading")); // its loading animation plays
     }
 
     static Credits OpenCredits(float backgroundY)

@@ -71,6 +71,11 @@ public class MissingClassTests : SceneTest
         Host.Seconds(0.2f);
         Assert.Equal("StartMenu", Application.loadedLevelName);
 
+        // replaying Fire leaves Ice, already unlocked, as it is
+        Scenes.Level("Fire", () => { Scenes.Camera(); Scenes.Make("LevelManager").With<LevelManager>(); Scenes.Snake(); });
+        Host.Frame();
+        Assert.Equal("Unlocked", PlayerPrefs.GetString("Ice"));
+
         Scenes.Level("Heaven", () => { Scenes.Camera(); Scenes.Make("LevelManager").With<LevelManager>(); Scenes.Snake(); });
         LevelManager.instance.levelComplete = true;
         Host.Seconds(5.1f);

@@ -151,6 +151,18 @@ public class SnakeTests : SceneTest
         Host.Frames(1);
         Assert.True(FingerFollow.canMove && !FingerFollow.Dizzy);
 
+        // hit again while still reversing, away from the middle of the map: it bounces back the way it was heading
+        s = Level("Fire", sm => { sm.transform.position = new Vector3(0, 12, 0); Scenes.Make("Fox", "Enemy").At(9, 12).With<CircleCollider2D>(); });
+        Host.PointerAt(new Vector3(15, 13, 0), true);
+        for (int i = 0; i < 100 && !FingerFollow.Dizzy; i++) Host.Frames(1);
+        Host.Seconds(0.4f);
+        Vector3 heading = s.head.transform.right;
+        Scenes.Make("Wolf", "Enemy").At(s.head.transform.position.x + heading.x * 1.2f, s.head.transform.position.y + heading.y * 1.2f).With<CircleCollider2D>();
+        for (int i = 0; i < 20 && AnalyticsManager.instance.timesCollided < 4; i++) Host.Frames(1);
+        Host.Frames(1);
+        Assert.Equal(4, AnalyticsManager.instance.timesCollided);
+        Assert.InRange(Vector3.Angle(s.head.transform.right, heading * -1), 0, 45);
+
         // in the Tutorial the first bounce shows the tap text
         GameObject tap = null;
         Scenes.Level("Tutorial", () =>
@@ -419,14 +431,15 @@ public class SnakeTests : SceneTest
         Assert.False(s.frozen || body[5].GetComponent<Animator>().GetBool("Stunned"));
         Assert.Equal(new Vector3(0, 8, 0), crow.transform.position);
         Assert.True(crow.GetComponent<EnemyMovement>().enabled);
-        // with no crow alive, CrowManager's attack and disengage throw; Unity logs them and the stun still ends after 3.5 s
+        // with no crow alive, CrowManager's attack and disengage throw; Unity logs them and the stun still ends after 3.5 s;
+        // a bolt that lingers on the snake for a second stuns it once, from its first touch
         UnityEngine.Object.Destroy(crow);
         bolt.transform.position = head.position;
         bolt.SetActive(true);
-        Host.Frames(2);
+        Host.Frames(50);
         bolt.SetActive(false);
         Assert.True(s.frozen && body[5].GetComponent<Animator>().GetBool("Stunned"));
-        Host.Seconds(3.4f);
+        Host.Seconds(2.44f);
         Assert.True(s.frozen);
         Host.Seconds(0.1f);
         Assert.False(s.frozen || body[5].GetComponent<Animator>().GetBool("Stunned"));
@@ -503,7 +516,7 @@ public class SnakeTests : SceneTest
         GameObject target = null, sun = null, moon = null;
         Scenes.Level("StartMenu", () =>
         {
-            target = Scenes.Make("Target").At(50, 60);
+            target = Scenes.Make("Target").At(70, 60);
             Scenes.Camera().gameObject.With<NewCameraMovment>(c => c.Parent = target.transform);
             Camera.main.gameObject.With<CameraZoom>();
             sun = Scenes.Make("Sun").At(10, 0);
@@ -516,6 +529,6 @@ public class SnakeTests : SceneTest
         Near(new Vector2(10 * Mathf.Cos(20 * Mathf.Deg2Rad), -10 * Mathf.Sin(20 * Mathf.Deg2Rad)), sun.transform.position);
         Near(new Vector2(10 * Mathf.Cos(10 * Mathf.Deg2Rad), -10 * Mathf.Sin(10 * Mathf.Deg2Rad)), moon.transform.position);
         Host.Seconds(10);
-        Near(new Vector2(36.3f, 39.7f), Camera.main.transform.position);
+        Near(new Vector2(36.3f * 1920 / 1080, 39.7f), Camera.main.transform.position); // its x clamp widened by the 16:9 ratio
     }
 }

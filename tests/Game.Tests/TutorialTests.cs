@@ -210,19 +210,20 @@ public class TutorialTests : SceneTest
         Assert.Equal("StartMenu", Application.loadedLevelName);
     }
 
-    // A letter as its prefab holds it: points tagged LetterPoint and hidden lines tagged LetterLine, numbered by ID.
+    // A letter as its prefab holds it: points tagged LetterPoint and hidden lines tagged LetterLine, numbered by ID;
+    // its tracer counts a point as touched within 0.5 of it.
     static GameObject Letter<T>(string name, Vector2[] points, int lines) where T : Component, new()
     {
         return Host.Prefab(name, go =>
         {
-            go.With<T>();
+            go.With<T>(t => typeof(T).GetField("distance").SetValue(t, 0.5f));
             for (int i = 0; i < points.Length + lines; i++)
             {
                 GameObject part = Host.Child(go, "Part");
                 part.tag = i < points.Length ? "LetterPoint" : "LetterLine";
                 int id = i < points.Length ? i + 1 : i - points.Length + 1;
                 part.With<ID>(d => d.IDnumber = id);
-                if (i < points.Length) part.transform.position = points[i] * 200;
+                if (i < points.Length) part.transform.position = points[i];
                 else part.With<SpriteRenderer>(r => r.enabled = false);
             }
         });
@@ -233,7 +234,7 @@ public class TutorialTests : SceneTest
     {
         foreach (int i in path)
         {
-            Host.PointerAt(points[i] * 200, true);
+            Host.PointerAt(points[i], true);
             Host.Frames(1);
         }
     }
@@ -270,7 +271,7 @@ public class TutorialTests : SceneTest
         Host.Resource("LetterA", Letter<LetterTracer>("LetterA", A, 5));
         Host.Resource("LetterK", Letter<LetterTracer>("LetterK", K, 4));
         Pick(0);
-        Scenes.Level("Letters", () => { Scenes.Camera(1000); Scenes.Make("Generator").With<LetterGenerator>(); });
+        Scenes.Level("Letters", () => { Scenes.Camera(); Scenes.Make("Generator").With<LetterGenerator>(); });
         Host.Frames(1);
         Drag(A, 0, 1, 2, 3, 4, 3);
         Assert.Equal("11110", Lit());
@@ -288,7 +289,7 @@ public class TutorialTests : SceneTest
         // K: the pair (1,3) lights line 4, (1,4) line 3; (3,4) is false
         Host.Logs.Clear();
         Pick(10);
-        Scenes.Level("Letters", () => { Scenes.Camera(1000); Scenes.Make("Generator").With<LetterGenerator>(); });
+        Scenes.Level("Letters", () => { Scenes.Camera(); Scenes.Make("Generator").With<LetterGenerator>(); });
         Host.Frames(1);
         Drag(K, 0, 1, 2, 1, 3);
         Assert.Equal("1101", Lit());
@@ -301,7 +302,7 @@ public class TutorialTests : SceneTest
         // testLetterTrace: its five-point letter, neighbours and the pair (1,3)
         Release();
         Host.Logs.Clear();
-        Scenes.Level("Test", () => { Scenes.Camera(1000); Object.Instantiate(Letter<testLetterTrace>("Letter", A, 5)); });
+        Scenes.Level("Test", () => { Scenes.Camera(); Object.Instantiate(Letter<testLetterTrace>("Letter", A, 5)); });
         Drag(A, 0, 1, 2, 3, 4);
         Assert.Equal("11110", Lit());
         Drag(A, 3, 1, 1);

@@ -203,11 +203,11 @@ public class CameraMovement : MonoBehaviour {
 			if ((Vector2)transform.position == (Vector2)Boss.position) {
 				//make sure bossTime != true, but that bossactivated is
 				if (Application.loadedLevelName.Equals ("Tutorial")) {
-					if (!RabbitManager.instance.awakenThunderbird) {
+					if (!RabbitManager.instance.awakenThunderbird && !LevelManager.instance.bossActivated) {
 						LevelManager.instance.bossActivated = true;
 						Invoke ("FollowTheSnake", 7f);
 					}
-				} else if (!Application.loadedLevelName.Equals ("Ending")) {
+				} else if (!Application.loadedLevelName.Equals ("Ending") && !LevelManager.instance.bossActivated) {
 					LevelManager.instance.bossActivated = true;
 					Invoke ("FollowTheSnake", 1f);
 				}

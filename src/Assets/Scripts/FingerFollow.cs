@@ -150,8 +150,8 @@ public class FingerFollow : MonoBehaviour
         else//If you're hit again WHILE you are still reversing, do this.
         {
             StopCoroutine(regainControlCoroutne);
-            newLeader.x *= giveADistance;
-            newLeader.y *= giveADistance;
+            newLeader.x = transform.position.x + newLeader.x * giveADistance;
+            newLeader.y = transform.position.y + newLeader.y * giveADistance;
             CalculateAngle(hit, newLeader);
             canMove = false;
             Dizzy = true;
@@ -214,7 +214,7 @@ public class FingerFollow : MonoBehaviour
             {
                 int quotient = (int)Mathf.Abs(angle) / 360;
 
-                angle += 360 * quotient;
+                angle += 360 * (quotient + 1);
             }
 
          
@@ -230,7 +230,7 @@ public class FingerFollow : MonoBehaviour
 
         Vector2 incidentPoint = raycastHitCenter.point;
 
-        Vector2 normalVector = incidentPoint - (Vector2)colliderHit.bounds.center;
+        Vector2 normalVector = (incidentPoint - (Vector2)colliderHit.bounds.center).normalized;
         Vector2 incidentVector = (followThis - origin).normalized;
         Vector2 reflectedAngle = (Vector2)Vector3.Reflect(incidentVector, normalVector);
 
@@ -348,6 +348,7 @@ public class FingerFollow : MonoBehaviour
             if (failSafe == failSafeNum)
             {
                 Debug.LogError("While Loop failed to find a Raycast that fits requirements");
+                finalReflectedAngle = Mathf.Atan2(incidentVector.y * -1, incidentVector.x * -1) * Mathf.Rad2Deg;
             }
 
                 if (hitRight.collider == null)

@@ -44,7 +44,7 @@ public class FreezeSnake : MonoBehaviour
 			for(int i = 1; i < snake.Count - 1; i++)
 				snake[i].GetComponent<Animator>().SetBool("Frozen", true);
 		}
-		else if(coll.gameObject.GetComponent<LightningAnimation>() != null) 
+		else if(coll.gameObject.GetComponent<LightningAnimation>() != null && !SnakeMovement.instance.frozen) 
 		{
 			funcPointer = UnstunSnake;
 			FingerFollow.canMove = false;

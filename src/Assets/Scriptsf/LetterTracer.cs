@@ -139,7 +139,7 @@ public class LetterTracer : MonoBehaviour {
 
 
                 for (int i = 0; i < numOfPoints; i++) {                   // For each point it checks the distance from the mouse point
-                    if (Vector3.Distance(mouseCoords, letterPoints[i].transform.position) < 100.003) {               // The distance form the true point
+                    if (Vector3.Distance(mouseCoords, letterPoints[i].transform.position) < distance) {               // The distance form the true point
 
                         if (i > lastPointTouched) {                 // Gets trues segments part 1 and 2
                             CheckVectors(lastPointTouched, i); 

@@ -97,15 +97,15 @@ public class LevelManager : MonoBehaviour {
         //set the tapping to false since tapping is stuttery
         FingerFollow.canMove = false;
 
-        if(Application.loadedLevelName == "Underworld")
+        if(Application.loadedLevelName == "Underworld" && PlayerPrefs.GetString("Fire") != "Unlocked")
         {
             PlayerPrefs.SetString("Fire", "FirstUnlock");
         }
-        if(Application.loadedLevelName == "Fire")
+        if(Application.loadedLevelName == "Fire" && PlayerPrefs.GetString("Ice") != "Unlocked")
         {
             PlayerPrefs.SetString("Ice", "FirstUnlock");
         }
-        if (Application.loadedLevelName == "Ice")
+        if (Application.loadedLevelName == "Ice" && PlayerPrefs.GetString("Heaven") != "Unlocked")
         {
             PlayerPrefs.SetString("Heaven", "FirstUnlock");
         }

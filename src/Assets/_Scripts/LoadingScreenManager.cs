@@ -64,5 +64,6 @@ public class LoadingScreenManager : MonoBehaviour {
             //set its position off screen
             transform.position = new Vector3(500, 0, transform.position.z);
         }
+        loadingAnim.SetBool("Loading", isLoading);
 	}
 }

@@ -87,7 +87,7 @@ public class testLetterTrace : MonoBehaviour {
 			for (int i =0; i<5; i++) {
 				
 				
-				if(Vector3.Distance(mouseCoords,letterPoints[i].transform.position) < 100.005f) {
+				if(Vector3.Distance(mouseCoords,letterPoints[i].transform.position) < distance) {
 					if(i == lastPointTouched+ 1)
 					{
 						//Case where we touch a new point that is next to the one we have already touched
