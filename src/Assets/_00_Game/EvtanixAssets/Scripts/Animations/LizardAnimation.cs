@@ -39,7 +39,7 @@ public class LizardAnimation : MonoBehaviour {
     bool seeSnake;                                    //if the snake is seen
     public float snakeSeesMeTimer;                     //the amount of time the snake sees it
 
-    float waitTimeTillUncamo;                          //the amount of time stuck underground
+    float waitTimeTillUncamo;                          //the amount of time stuck underground, or walking out of the snake's sight
 
     bool underGround;                                 //if the lizard is underground
 
