@@ -115,7 +115,7 @@ public class AutomatedSnakeMovement : MonoBehaviour {
 	}
 	
 	private void MoveHead() {
-		float headRotation = leaderDirection * 0.017453292f;
+		float headRotation = leaderDirection * Mathf.Deg2Rad;
 		moveX = SPEED * Time.deltaTime * Mathf.Cos(headRotation);
 		moveY = SPEED * Time.deltaTime * Mathf.Sin(headRotation);
 		head.transform.position += new Vector3 (moveX, moveY, 0.0f);
@@ -147,7 +147,7 @@ public class AutomatedSnakeMovement : MonoBehaviour {
 				currentSegment = snake[i];
 				segmentRotation = pathRotations[SEGMENT_OFFSET * i];
 				currentSegment.transform.eulerAngles = new Vector3(0, 0, segmentRotation);
-				segmentRotation *= 0.017453292f;
+				segmentRotation *= Mathf.Deg2Rad;
 				moveX = SPEED * Time.deltaTime * Mathf.Cos(segmentRotation);
 				moveY = SPEED * Time.deltaTime * Mathf.Sin(segmentRotation);
 				currentSegment.transform.position += new Vector3 (moveX, moveY, 0.0f);

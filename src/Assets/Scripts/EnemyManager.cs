@@ -73,8 +73,7 @@ public class EnemyManager : MonoBehaviour
     private string GenerateName(string type)
     {
         enemyCounter++;
-        string temp = type + enemyCounter.ToString();
-        return temp;
+        return type + enemyCounter.ToString();
     }
 
     public static void RemoveEnemy(string name)

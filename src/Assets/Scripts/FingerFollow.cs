@@ -232,7 +232,7 @@ public class FingerFollow : MonoBehaviour
 
         Vector2 normalVector = (incidentPoint - (Vector2)colliderHit.bounds.center).normalized;
         Vector2 incidentVector = (followThis - origin).normalized;
-        Vector2 reflectedAngle = (Vector2)Vector3.Reflect(incidentVector, normalVector);
+        Vector2 reflectedAngle = Vector3.Reflect(incidentVector, normalVector);
 
         int segmentLayerMask = 1 << segmentLayerOn;
         RaycastHit2D hitMiddle = Physics2D.Raycast(incidentPoint, reflectedAngle, 100, segmentLayerMask);

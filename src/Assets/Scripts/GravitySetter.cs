@@ -21,7 +21,7 @@ public class GravitySetter : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if(transform.position.y <= -23f)
+		if(transform.position.y <= target.y)
 		{
 			falling = false;
 		}

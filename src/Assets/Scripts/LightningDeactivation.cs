@@ -26,7 +26,7 @@ public class LightningDeactivation : StateMachineBehaviour
             rightCell.GetComponent<Animator>().SetBool("isWaiting", true);
 
             animator.gameObject.GetComponent<LightningAnimation>().enabled = false;
-            rightCell.gameObject.GetComponent<LightningAnimation>().enabled = false;
+            rightCell.GetComponent<LightningAnimation>().enabled = false;
         }
     }
 

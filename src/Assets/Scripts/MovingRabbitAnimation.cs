@@ -96,9 +96,9 @@ public class MovingRabbitAnimation : MonoBehaviour
 
     private void ReverseDirection()
     {
-        float num1 = randomPoint.x * -1;
-        float num2 = randomPoint.y * -1;
-        randomPoint = new Vector3(num1, num2, randomPoint.z);
+        float x = randomPoint.x * -1;
+        float y = randomPoint.y * -1;
+        randomPoint = new Vector3(x, y, randomPoint.z);
     }
 
     void OnTriggerEnter2D(Collider2D coll)

@@ -379,9 +379,7 @@ public class AnalyticsManager : MonoBehaviour
 		PlayerPrefs.SetInt("timesPlayed",1);
 		timesPlayed = 1;
 
-		string timeNow;
-		System.DateTime utcNow = System.DateTime.UtcNow;
-		timeNow = utcNow.ToString();
+		string timeNow = System.DateTime.UtcNow.ToString();
 
 		Dictionary<string, object> properties = new Dictionary<string, object>();
 

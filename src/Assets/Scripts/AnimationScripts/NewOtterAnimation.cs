@@ -671,7 +671,7 @@ public class NewOtterAnimation : MonoBehaviour
             Vector3 dirTowardsHitPos = ((Vector3)hit.point - bossCollider.transform.position).normalized;
 
             // a float for the distance that the wanted position should have if it wasnt hitting the boss
-            float distLeftOver = lengthOfMovement - Vector3.Distance(pos, (Vector3)hit.point);
+            float distLeftOver = lengthOfMovement - Vector3.Distance(pos, hit.point);
 
             //test wanted position being (radius of boss + the disntLeftOver "virtual" disntace) times the direction towards the hit position
             Vector3 wantedLocation = (bossCollider.radius + distLeftOver) * dirTowardsHitPos;
@@ -687,7 +687,7 @@ public class NewOtterAnimation : MonoBehaviour
             Vector3 dirTowardsHitPos = ((Vector3)hit.point - bossCollider.transform.position).normalized;
 
             //distance away from the raycast hit point and the wht the wanted position should have been
-            float dist = Vector3.Distance((Vector3)hit.point, pos);
+            float dist = Vector3.Distance(hit.point, pos);
 
             //test wanted position being (radius of boss + the dist "virtual" disntace) times the direction towards the hit position
             Vector3 wantedLocation = (bossCollider.radius + dist) * dirTowardsHitPos;

@@ -252,7 +252,7 @@ public class PuffinAnimation : MonoBehaviour {
 		if(name == gameObject.GetComponent<Enemy>().getName()){
 			return;
 		}
-		if((int)myState == (int)State2.Random){
+		if(myState == State2.Random){
 			return;
 		}
 

@@ -333,13 +333,12 @@ public class EnemyMovement : MonoBehaviour
 
         //direction created from two positions
         //always normalize after adding so it stays constant 
-        Vector2 dir = (Vector2)(newPos - transform.position).normalized;
+        Vector2 dir = (newPos - transform.position).normalized;
 
-        RaycastHit2D ray;
-        ray = Physics2D.Raycast(transform.position,dir, Vector2.Distance(newPos, transform.position));
+        RaycastHit2D hit = Physics2D.Raycast(transform.position,dir, Vector2.Distance(newPos, transform.position));
         try
         {
-            Vector2 collisionPoint = ray.point;
+            Vector2 collisionPoint = hit.point;
 
             //finding normal directions of said intersection
            hitNormal = (collisionPoint - (Vector2)hitObject.bounds.center).normalized;

@@ -96,7 +96,7 @@ public class SnakeMovement : MonoBehaviour {
 		segmentSetsToBeAdded = new List<int>(5);
 		newSegments = new List<GameObject>(5);
 
-		pathRotations = new List<float>(MAX_SEGMENTS * 11);
+		pathRotations = new List<float>(MAX_SEGMENTS * SEGMENT_OFFSET);
 		for(int i = 0; i < pathRotations.Capacity; i++) {
 			pathRotations.Add(0.0f);
 		}
