@@ -97,12 +97,12 @@ public class LetterTracer : MonoBehaviour {
                 set = true;     // To stop this Update from looping alot
 
                 #region Line Renderer
-                LineRenderer Renderer = gameObject.AddComponent<LineRenderer>();        // Have to add a line renderer
+                LineRenderer lineRenderer = gameObject.AddComponent<LineRenderer>();        // Have to add a line renderer
 
-                Renderer.material = new Material(Shader.Find("Particles/Additive"));
-                Renderer.SetColors(Color.black, Color.black);
-                Renderer.SetWidth(0.1f, 0.1f);
-                Renderer.SetVertexCount(2);
+                lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
+                lineRenderer.SetColors(Color.black, Color.black);
+                lineRenderer.SetWidth(0.1f, 0.1f);
+                lineRenderer.SetVertexCount(2);
                 #endregion
             }
         } 

@@ -34,9 +34,9 @@ public class ToadProjectile : MonoBehaviour {
         }
     }
 
-    void OnCollisionEnter2D(Collision2D collider)
+    void OnCollisionEnter2D(Collision2D collision)
     {
-        if (collider.gameObject.tag == "Ignore")
+        if (collision.gameObject.tag == "Ignore")
         {
             Destroy(gameObject);
         }

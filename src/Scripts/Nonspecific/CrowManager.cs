@@ -52,9 +52,9 @@ public class CrowManager : MonoBehaviour
 
 	public void TryDealDamage()
 	{
-		List<GameObject> ss = SnakeMovement.instance.GetSnake();
+		List<GameObject> snake = SnakeMovement.instance.GetSnake();
 
-		if (ss.Count <= SnakeMovement.instance.initialSnakeSize)
+		if (snake.Count <= SnakeMovement.instance.initialSnakeSize)
 		{
 			return;
 		}

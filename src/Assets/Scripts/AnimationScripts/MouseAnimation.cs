@@ -17,7 +17,7 @@ public class MouseAnimation : MonoBehaviour
     private Animator RodentAnim;                                //the rodent animator
 
     public GameObject Target;                                   //public accessible target object
-    private float RODENT_MOVEMENT;                         //the current movement speed
+    private float currentMovementSpeed;                    //the current movement speed
     string State;
 
     public bool alive;                                   //Bool that determines if the mouse is alive
@@ -49,7 +49,7 @@ public class MouseAnimation : MonoBehaviour
         alive = true;
 
         //local rodent_movement is wak speed
-        RODENT_MOVEMENT = RODENT_WALK_SPEED;
+        currentMovementSpeed = RODENT_WALK_SPEED;
 
         //getting teh circle colliders from the level
         Edge = GameObject.Find("EnemyBounds").GetComponent<CircleCollider2D>();
@@ -282,13 +282,13 @@ public class MouseAnimation : MonoBehaviour
                     transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.AngleAxis(rotate, Vector3.forward), Time.deltaTime * 3);
 
                     //moving the mouse towards the rnd target point
-                    transform.position = Vector3.MoveTowards(transform.position, randNewTargetPoint, RODENT_MOVEMENT * Time.deltaTime);
+                    transform.position = Vector3.MoveTowards(transform.position, randNewTargetPoint, currentMovementSpeed * Time.deltaTime);
 
                     //if the transition timer is >= the timer to idle
                     if(transitionTimer >= timeToIdle)
                     {
                         //change the rodent movment to 0 speed
-                        RODENT_MOVEMENT = RODENT_IDLE_SPEED;
+                        currentMovementSpeed = RODENT_IDLE_SPEED;
 
                         //restart timer
                         transitionTimer = 0;
@@ -329,7 +329,7 @@ public class MouseAnimation : MonoBehaviour
                 if (transitionTimer >= 4)
                 {
                     //reset the rodemvoent to the walk speed
-                    RODENT_MOVEMENT = RODENT_WALK_SPEED;
+                    currentMovementSpeed = RODENT_WALK_SPEED;
 
                     //restart the timer 
                     transitionTimer = 0;

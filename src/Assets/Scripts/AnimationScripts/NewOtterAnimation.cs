@@ -222,12 +222,12 @@ public class NewOtterAnimation : MonoBehaviour
         float X = 0;
         float Y = 0;
 
-        //foreach anim within the snake
-        foreach (GameObject anim in snake)
+        //foreach segment within the snake
+        foreach (GameObject segment in snake)
         {
             //add their x and y's to x and y
-            X += anim.transform.position.x;
-            Y += anim.transform.position.y;
+            X += segment.transform.position.x;
+            Y += segment.transform.position.y;
         }
 
         //return the new vector 3 taht consists of the x,y divided by count of the list, and the z stays the same
@@ -343,10 +343,10 @@ public class NewOtterAnimation : MonoBehaviour
         Vector3 normalizedDir = Vector3.Normalize(wantedPos - transform.position);
 
         //get the direction towards the average psoition and the view of the otter
-        float otterDirections = Vector3.Angle(transform.up, normalizedDir);   //get the direction towards the snakes avg position and the otter
+        float angleToSnake = Vector3.Angle(transform.up, normalizedDir);   //get the direction towards the snakes avg position and the otter
 
         //if the otter directions aree less than the fiel of view
-        if (otterDirections <= FIELD_OF_VIEW)
+        if (angleToSnake <= FIELD_OF_VIEW)
         {
             //if the distance between hte otter an the wanted position is less than the distance that the otter can see
             if (Vector3.Distance(wantedPos, transform.position) <= DISTANCE_TO_PREPARE)

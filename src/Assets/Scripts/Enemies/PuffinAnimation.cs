@@ -387,12 +387,12 @@ public class PuffinAnimation : MonoBehaviour {
 	 */		
 	private bool SeeTarget(Vector3 targetPos){
 
-		Vector3 normPlayerPos = (targetPos - transform.position).normalized;
+		Vector3 dirToTarget = (targetPos - transform.position).normalized;
 		
-		float playerAngle = Mathf.Atan2(normPlayerPos.y, normPlayerPos.x) * Mathf.Rad2Deg;
-		float cowAngle = Mathf.Atan2(transform.right.y, transform.right.x) * Mathf.Rad2Deg;
+		float targetAngle = Mathf.Atan2(dirToTarget.y, dirToTarget.x) * Mathf.Rad2Deg;
+		float facingAngle = Mathf.Atan2(transform.right.y, transform.right.x) * Mathf.Rad2Deg;
 		
-		float angleDiff = Mathf.Floor(180 - Mathf.Abs(180 - Mathf.Abs(cowAngle - playerAngle)));
+		float angleDiff = Mathf.Floor(180 - Mathf.Abs(180 - Mathf.Abs(facingAngle - targetAngle)));
 		
 		if(angleDiff <= angleDiffPerSec * Time.deltaTime){
 			return true;

@@ -33,7 +33,7 @@ public class OtterAnimation : MonoBehaviour
     int randomSpawnPoint;
     CircleCollider2D Edge;
     Vector3 Direction;
-    bool respawnPoint = true;
+    bool hasSpawnPoint = true;
     bool negativeDirectionChange = false;
 
     public Vector3 randomPoint;
@@ -78,10 +78,10 @@ public class OtterAnimation : MonoBehaviour
         if(otterAnim.GetCurrentAnimatorStateInfo(0).IsName("Death"))
         {
             otterMove = false;
-            if (respawnPoint)
+            if (hasSpawnPoint)
             {
                 OtterSpawnManager.instance.spawnPoints.Add(newSpawnPoint);
-                respawnPoint = false;
+                hasSpawnPoint = false;
             }
         }
 

@@ -253,10 +253,10 @@ public class OtterAnimationMk3 : MonoBehaviour
     private bool PointBoundsCheck()
     {
         // find out if the random point is within bounds
-        float distanceToPoint = Vector2.Distance(Vector3.zero, randomPoint);
+        float distanceToCenter = Vector2.Distance(Vector3.zero, randomPoint);
 
         // if the MAGNITUDE (distance from vector to camera) is greater than the boundary's radius, return false
-        if (distanceToPoint >= boundsCollider.radius)
+        if (distanceToCenter >= boundsCollider.radius)
         {
             counter++;
 

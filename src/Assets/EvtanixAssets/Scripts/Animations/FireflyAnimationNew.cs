@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FireflyAnimationNew : MonoBehaviour {
 
-    Animator rabbitAnim;
+    Animator fireflyAnim;
 
     float movingSpeed;
     float burstSpeed;
@@ -37,7 +37,7 @@ public class FireflyAnimationNew : MonoBehaviour {
     public bool isTutorial;
 
     void Start() {
-        rabbitAnim = GetComponent<Animator>();
+        fireflyAnim = GetComponent<Animator>();
         if (isTutorial) {
             canMove = false;
             transform.localScale = new Vector3(1.1f, 1.1f, 1.0f);
@@ -150,7 +150,7 @@ public class FireflyAnimationNew : MonoBehaviour {
     void Update() {
 
         BoundsCheck();
-        if (rabbitAnim.GetCurrentAnimatorStateInfo(0).IsName("Firefly_Walking")) {
+        if (fireflyAnim.GetCurrentAnimatorStateInfo(0).IsName("Firefly_Walking")) {
 
             if (canMove) {
                 GetComponent<SpriteRenderer>().sortingOrder = 0;
@@ -195,11 +195,11 @@ public class FireflyAnimationNew : MonoBehaviour {
 
             if (!isTutorial) {
                 distanceToHead = Vector2.Distance(transform.position, snakeHead.transform.position); //Calculates the distance from current position and the snake
-                rabbitAnim.SetFloat("HeadProximity", distanceToHead);
+                fireflyAnim.SetFloat("HeadProximity", distanceToHead);
             }
         }
 
-        else if (rabbitAnim.GetCurrentAnimatorStateInfo(0).IsName("Firefly_TakingOff")) {
+        else if (fireflyAnim.GetCurrentAnimatorStateInfo(0).IsName("Firefly_TakingOff")) {
 
             vectorToPoint = sun.transform.position - transform.position; //Calculates vector from current position to target
             angleToPoint = Mathf.Atan2(vectorToPoint.y, vectorToPoint.x) * Mathf.Rad2Deg - 90f; //Calculates angle between the sun and the firefly
@@ -216,7 +216,7 @@ public class FireflyAnimationNew : MonoBehaviour {
         }
 
 
-        else if (rabbitAnim.GetCurrentAnimatorStateInfo(0).IsName("Firefly_Flying")) {
+        else if (fireflyAnim.GetCurrentAnimatorStateInfo(0).IsName("Firefly_Flying")) {
 
             GetComponent<SpriteRenderer>().sortingOrder = 4;
 
@@ -229,7 +229,7 @@ public class FireflyAnimationNew : MonoBehaviour {
             transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, rotationSpeed * Time.deltaTime); //Slerps the current rotation to the Sun
 
             distanceToSun = Vector2.Distance(transform.position, sun.transform.position);
-            rabbitAnim.SetFloat("SunProximity", distanceToSun);
+            fireflyAnim.SetFloat("SunProximity", distanceToSun);
         }
 
 

@@ -317,9 +317,9 @@ public class SnakeMovement : MonoBehaviour {
     private void Regenerate() {
         AddTail();
 
-        int hp = this.initialSnakeSize - snake.Count;
+        int setSize = this.initialSnakeSize - snake.Count;
 
-        segmentSetsToBeAdded.Add(hp);
+        segmentSetsToBeAdded.Add(setSize);
 
         if (Application.loadedLevelName.Equals("Underworld")) {
             newSegments.Add(underworldSegment);
