@@ -20,7 +20,7 @@ public class NewCameraMovment : MonoBehaviour {
         aspectRatio = (float)Screen.width / Screen.height;
         halfHeight = (maxYClamp - minYClamp) / 2;
 
-        maxXClamp *= (float)Screen.width / Screen.height; //Screen.width / Screen.height = aspect ratio
+        maxXClamp *= aspectRatio; //Screen.width / Screen.height = aspect ratio
         minXClamp = -maxXClamp;
 
         Debug.Log("Max X " + maxXClamp);        // These arent used anywhere but show how we can work out
