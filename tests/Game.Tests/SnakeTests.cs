@@ -163,6 +163,17 @@ public class SnakeTests : SceneTest
         Assert.Equal(4, AnalyticsManager.instance.timesCollided);
         Assert.InRange(Vector3.Angle(s.head.transform.right, heading * -1), 0, 45);
 
+        // grazing a small middle that the ray to the finger misses: no ray is clear of the body, and the head must not turn into its neck
+        s = Level("Underworld", _ => Scenes.Make("Middle", "Middle").At(3, 0.5f).With<CircleCollider2D>(c => c.radius = 0.15f));
+        int bites = AnalyticsManager.instance.timesSnipped;
+        Host.PointerAt(new Vector3(15, 0, 0), true);
+        Host.Frames(1);
+        for (int i = 0; i < 100 && !FingerFollow.reversingDirection; i++) Host.Frames(1);
+        Assert.Equal(5, AnalyticsManager.instance.timesCollided);
+        Host.Seconds(1.5f);
+        Assert.Equal(9, s.GetSnake().Count);
+        Assert.Equal(bites, AnalyticsManager.instance.timesSnipped);
+
         // in the Tutorial the first bounce shows the tap text
         GameObject tap = null;
         Scenes.Level("Tutorial", () =>

@@ -348,7 +348,6 @@ public class FingerFollow : MonoBehaviour
             if (failSafe == failSafeNum)
             {
                 Debug.LogError("While Loop failed to find a Raycast that fits requirements");
-                finalReflectedAngle = Mathf.Atan2(incidentVector.y * -1, incidentVector.x * -1) * Mathf.Rad2Deg;
             }
 
                 if (hitRight.collider == null)
